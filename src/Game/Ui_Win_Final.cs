@@ -1,0 +1,21 @@
+using CommonCode;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Game {
+    public class Ui_Win_Final : Ui_Generic {
+        protected override void onInit () {
+
+        }
+
+        void OnDestroy () {
+
+        }
+
+        public void ui_btnNext () {
+            Ex_GameObject.safeDestory (gameObject);
+            Game_Level.endGetAward ();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using CommonCode;
+using UnityEngine;
+
+public interface IProductCustom : IProduct
+{
+    /// <summary>
+    /// Adds a parameterless run step to whatever IProduct already requires.
+    /// </summary>
+    void run();
+}

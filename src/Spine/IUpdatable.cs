@@ -1,0 +1,8 @@
+namespace Spine {
+	public interface IUpdatable {
+		/// <summary>
+		/// A MonoBehaviour implementing this also gets Unity's per-frame Update call.
+		/// </summary>
+		void Update ();
+	}
+}
