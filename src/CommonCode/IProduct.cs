@@ -1,5 +1,13 @@
 namespace CommonCode
 {
+    /// <summary>
+    /// Whatever Factory makes: a class implementing it is built by name through its own static
+    /// create(params object[]).
+    /// </summary>
+    public interface IProduct
+    {
+    }
+
     public interface IRefRes
     {
         void loadInEditor();

@@ -165,7 +165,7 @@ namespace Game {
             var camTrans = Camera.main.transform;
             // Runs every frame with no time limit (-1) and returns true to stop. It stops once the
             // animation's Complete handler hides the object, or once the target is gone.
-            Ex.coFunc("laud chase", () => {
+            CommonCode.Ex.coFunc("laud chase", () => {
                 if (_laud.gameObject.activeSelf == false || chaseTrans == null) { return true; }
                 // Converts the target's world position into camera-local space, because _laud is
                 // positioned in local coordinates under the camera.

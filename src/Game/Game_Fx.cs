@@ -69,7 +69,7 @@ namespace Game {
                 // Hidden while it waits. The delay tween is stored in _tweenLife so OnDestroy
                 // kills it as well.
                 gameObject.to(false);
-                _tweenLife = Ex.delayCall(_delay, delegate () {
+                _tweenLife = CommonCode.Ex.delayCall(_delay, delegate () {
                     gameObject.to(true);
                     life();
                 });

@@ -9,7 +9,6 @@ using CommonCode;
 
 using Color = UnityEngine.Color;
 using Factory = CommonCode.Factory;
-using Logic = CommonCode.Logic;
 using Tween = DG.Tweening.Tween;
 using Random = UnityEngine.Random;
 using Object = UnityEngine.Object;
@@ -326,7 +325,7 @@ namespace Game{
                     if (finalLevel){
                         //關卡全過關，進入結算介面
                         Game_SaveLoad.sStayLevelIndexEndless = 5;
-                        yield return coLevelEnd();
+                        yield return coFinalLevelEnd();
                     }else{
                         //關卡未全過關，結算標題為Award
                         yield return coLevelEnd();
@@ -377,7 +376,7 @@ namespace Game{
                     });
 
                     if (isBossLevel){
-                        if (_nextLevelData._levelType == eLevelType.Win_by_Gun){
+                        if (_nextLevelData._levelType == eLevelType.Game_Level_Normal){
                             Ui_Misc.Inst.showBossHint();
                         }else{
                             Ui_Misc.Inst.showRewardHint();

@@ -82,7 +82,7 @@ namespace Game {
 					}
 				}
 
-				global::Ex.play( Vals.Inst._snd._snd_hit_candle_success.loaded );
+				Ex.play( Vals.Inst._snd._snd_hit_candle_success.loaded );
 
 				//檢查附近蠟燭
 				List<Transform> apt = _cakeObj.getUserdata<List<Transform>>(0);
@@ -152,11 +152,11 @@ namespace Game {
 				hitCherryPt.transform.position = tran.position;
 				hitObj.to(false);
 
-				global::Ex.play( Vals.Inst._snd._snd_hit_cherry.loaded );
+				Ex.play( Vals.Inst._snd._snd_hit_cherry.loaded );
 			}else{
 				// Any other layer is a failed hit: the waiting candle is hidden and every candle
 				// from the failing one onward plays its end animation.
-				global::Ex.play( Vals.Inst._snd._snd_hit_candle_fail.loaded );
+				Ex.play( Vals.Inst._snd._snd_hit_candle_fail.loaded );
 				Game_CamFx.Inst.show(eCamFxType.lose_hint, true);
 
 				if (_fly!=null){
@@ -237,7 +237,7 @@ namespace Game {
 						Game_SaveLoad.sGold = (int)resLerpGold;
 						Ui_Misc.Inst.refresh(false);
 
-						global::Ex.play( Vals.Inst._snd._snd_get_cherry.loaded );
+						Ex.play( Vals.Inst._snd._snd_get_cherry.loaded );
 					})).SetDelay(delayTime);
 					cherryTrans.DOScale(0.4f, 0.6f+randomDuration).SetEase(Ease.OutExpo).SetDelay(delayTime);
 				}

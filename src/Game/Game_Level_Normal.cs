@@ -46,7 +46,7 @@ namespace Game {
 				CommonCode.Ex.delayCall(0.2f, delegate() {
 					reloadCandle();
 				});
-				Ui_Misc.Inst.show(true);
+				Ui_Misc.Inst.show(true, true, true, true, true);
 			}));
 		}
 
@@ -109,7 +109,7 @@ namespace Game {
 			if (_hp>0){
 				reloadCandle();
 			}
-			global::Ex.play( Vals.Inst._snd._snd_launch_candle.loaded );
+			Ex.play( Vals.Inst._snd._snd_launch_candle.loaded );
 		}
 
 		/// <summary>
@@ -182,7 +182,7 @@ namespace Game {
 					}
 				}
 
-				global::Ex.play( Vals.Inst._snd._snd_hit_candle_success.loaded );
+				Ex.play( Vals.Inst._snd._snd_hit_candle_success.loaded );
 
 
 				//檢查附近蠟燭
@@ -251,7 +251,7 @@ namespace Game {
 				hitCakePt.transform.position = tran.position;
 				hitObj.to(false);
 
-				global::Ex.play( Vals.Inst._snd._snd_hit_cherry.loaded );
+				Ex.play( Vals.Inst._snd._snd_hit_cherry.loaded );
 
 				Vector3 goldPos = Ui_Misc.Inst.rGoldPos;
 
@@ -259,7 +259,7 @@ namespace Game {
 				Ex.flyCherry(hitObj.transform.position, goldPos,hitObj.transform.rotation, 1, 3);
 
 			}else{ //打中blcok
-				global::Ex.play( Vals.Inst._snd._snd_hit_candle_fail.loaded );
+				Ex.play( Vals.Inst._snd._snd_hit_candle_fail.loaded );
 				Game_CamFx.Inst.show(eCamFxType.lose_hint, true);
 
 				if (_fly!=null){

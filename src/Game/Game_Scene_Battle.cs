@@ -21,6 +21,8 @@ namespace Game
 
 		public Transform	_turnToStorePos;
 
+		public static Game_Scene_Battle Inst { get { return Glb<Game_Scene_Battle>.Inst; } }
+
 		protected override void onInit()
 		{
 			Glb<Game_Scene_Battle>.Inst = this;

@@ -55,6 +55,7 @@ namespace Game
 
         void Awake()
         {
+            Glb<UI_Comp_ScrollControl>.Inst = this;
             _scrollRect.onValueChanged.AddListener(OnScrollValueChange);
         }
 

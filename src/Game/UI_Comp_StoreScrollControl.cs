@@ -1,5 +1,4 @@
 using CommonCode;
-using CommonCode.Audio;
 using DG.Tweening;
 using System;
 using System.Collections;

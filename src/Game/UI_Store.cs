@@ -68,7 +68,7 @@ public class UI_Store : Ui_Generic {
   // \ ______________________________ /
   public void ui_btnBack() {
     // This lock result is not checked, so the back button is never blocked by it.
-    Ex.isLocked("btn lock", 1f);
+    CommonCode.Ex.isLocked("btn lock", 1f);
 
     // 离开动画 蜡烛
     if (!isInStore) {
@@ -98,7 +98,7 @@ public class UI_Store : Ui_Generic {
     if (!isInStore) {
       return;
     }
-    if (Ex.isLocked("click", 0.2f)) {
+    if (CommonCode.Ex.isLocked("click", 0.2f)) {
       return;
     }
     // Each ad uses up one view. When the count drops below 1, the time is stored as ticks and the
@@ -129,7 +129,7 @@ public class UI_Store : Ui_Generic {
     if (!isInStore) {
       return;
     }
-    if (Ex.isLocked("store", 0.2f)) {
+    if (CommonCode.Ex.isLocked("store", 0.2f)) {
       return;
     }
     UnityAndroid.Inst.share(() => {
@@ -145,7 +145,7 @@ public class UI_Store : Ui_Generic {
 
   // close ad
   public void ui_closeAd() {
-    if (Ex.isLocked("store", 0.2f)) {
+    if (CommonCode.Ex.isLocked("store", 0.2f)) {
       return;
     }
     if (Game_SaveLoad.sIsShowAd) {
@@ -153,7 +153,7 @@ public class UI_Store : Ui_Generic {
         Game_SaveLoad.sIsShowAd = false;
       }, null);
     } else {
-      Ex.log("you already have the noads");
+      CommonCode.Ex.log("you already have the noads");
     }
   }
 
@@ -162,7 +162,7 @@ public class UI_Store : Ui_Generic {
     if (!isInStore) {
       return;
     }
-    if (Ex.isLocked("store", 0.2f)) {
+    if (CommonCode.Ex.isLocked("store", 0.2f)) {
       return;
     }
     var product_key = Config_Dalvetor.Inst._product_list[index];

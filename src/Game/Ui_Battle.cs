@@ -77,7 +77,7 @@ namespace Game
                 // show/hide calls do not move them.
                 var layout = _hpFrame.GetComponent<LayoutGroup>();
                 layout.enabled = true;
-                Ex.delayCall(.01f, () =>
+                CommonCode.Ex.delayCall(.01f, () =>
                 {
                     layout.enabled = false;
                 });
@@ -152,7 +152,7 @@ namespace Game
 
         public void ui_btnPause()
         {
-            Ex.log("btn pause", Color.clear);
+            CommonCode.Ex.log("btn pause", Color.clear);
         }
 
         #region combo

@@ -284,7 +284,7 @@ namespace Game
             {
                 return;
             }
-            Ex.isLocked("btn lock", 1);
+            CommonCode.Ex.isLocked("btn lock", 1);
             _candlesScrollControl._isCanDrag = false;
             _candlesScrollControl.LeaveCandleBook();
             _topBtnScroll.LeaveCandlebook();
@@ -345,7 +345,7 @@ namespace Game
             _topBtnScroll.MoveValue(_index,_candleDisableBright);
             _currentTag = _tag;
             UpdateCandle(_tag);
-            _candlesScrollControl.Init();
+            _candlesScrollControl.Init(0.1f);
         }
 
         public void ui_btnUnlock(RectTransform snakeRect)
@@ -358,7 +358,7 @@ namespace Game
             // No locked candles are left, so there is nothing to draw.
             if(_candleStateList.Count==0)
             {
-                Ex.log("no candle is lock");
+                CommonCode.Ex.log("no candle is lock");
                 return;
             }
             var _gold = Game_SaveLoad.sGold;
@@ -502,7 +502,7 @@ namespace Game
 
         public void ui_btnRandomBack()
         {
-            Ex.isLocked("btn lock", 1);
+            CommonCode.Ex.isLocked("btn lock", 1);
             Ui_GlbMask.to(true);
             _randomCandle.gameObject.SetActive(false);
             Ex_GameObject.to(_randomEndRect.gameObject, false);
@@ -575,7 +575,7 @@ namespace Game
         public void ui_btnAd()
         {
             if (_controlState != ControlState.None) return;
-            if (Ex.isLocked("click", 0.2f))return;
+            if (CommonCode.Ex.isLocked("click", 0.2f))return;
 
             if (UnityAndroid.Inst.canAdStore())
             {
@@ -638,7 +638,7 @@ namespace Game
             }
             else
             {
-                Ex.log("candle islock");
+                CommonCode.Ex.log("candle islock");
             }
         
         }

@@ -158,10 +158,10 @@ namespace Game
             _tweener_BottomAni = _bottomRect.DOLocalMoveY (-500, 0.1f, false).SetEase (Ease.OutBack);
 
             Game_Level.change (Game_Level._currentLevelData,
-                setLevel : Game_Level.rCurLevel != null
+                levelReset : Game_Level.rCurLevel != null
             );
 
-            CommonCode.Ex.play (Vals.Inst._snd._snd_boss_zoom_in.loaded);
+            Ex.play (Vals.Inst._snd._snd_boss_zoom_in.loaded);
 
             ani_title (false);
 
@@ -184,7 +184,7 @@ namespace Game
                 Ex_GameObject.to (scene.gameObject);
                 scene.enterCam (1, null, null);
 
-            }, Game_Scene_Battle.Inst._turnToStorePos);
+            }, new[] { Game_Scene_Battle.Inst._turnToStorePos });
         }
 
         public void ui_btnCandleBook ()

@@ -25,7 +25,7 @@ namespace Game
                 return;
             }
 
-            CommonCode.Ex.play (Vals.Inst._snd._snd_ui_button_pressed.loaded);
+            Ex.play (Vals.Inst._snd._snd_ui_button_pressed.loaded);
             Ex_GameObject.to (_frameTrans.gameObject, true);
             Game_Level.endRandAward ();
         }

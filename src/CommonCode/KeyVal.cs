@@ -1,0 +1,24 @@
+using System;
+
+namespace CommonCode
+{
+	/// <summary>
+	/// A value found by its key (Ex.find).
+	/// </summary>
+	[Serializable]
+	public class KeyVal<T>
+	{
+		public string _key;
+		public T _val;
+	}
+
+	/// <summary>
+	/// An object reference found by its key (Ex.find).
+	/// </summary>
+	[Serializable]
+	public class KeyRef<T>
+	{
+		public string _key;
+		public T _val;
+	}
+}

@@ -1,0 +1,76 @@
+// Stand-in for the Unity engine (not Unity's code): particle systems, legacy animation and audio, keeping playing state only.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // Emitting shows a particle count above zero; after Stop the count falls to 0 within half a second.
+    public class ParticleSystem : Component
+    {
+        const double Life = 0.5;
+        public bool playOnAwake = true;
+        [NonSerialized] bool _emitting;
+        [NonSerialized] double _stoppedAt = double.NegativeInfinity;
+
+        void OnEnable() { if (playOnAwake) _emitting = true; }
+        void OnDisable() { _emitting = false; _stoppedAt = double.NegativeInfinity; }
+
+        public void Play(bool withChildren = true) { foreach (var p in Systems(withChildren)) p._emitting = true; }
+        public void Stop(bool withChildren = true)
+        {
+            foreach (var p in Systems(withChildren))
+                if (p._emitting) { p._emitting = false; p._stoppedAt = Time._time; }
+        }
+        public bool isPlaying => particleCount > 0;
+        public int particleCount => !_go.activeInHierarchy ? 0 : _emitting || Time._time - _stoppedAt < Life ? 10 : 0;
+        ParticleSystem[] Systems(bool children) => children ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+    }
+
+    // A clip "plays" for one second, then the next queued clip starts or playing stops.
+    public class Animation : Behaviour
+    {
+        [NonSerialized] string _clip;
+        [NonSerialized] double _start;
+        [NonSerialized] readonly Queue<string> _queue = new Queue<string>();
+
+        public bool Play(string animation) { _queue.Clear(); _clip = animation; _start = Time._time; return true; }
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        public void CrossFadeQueued(string animation, float fadeLength)
+        {
+            Advance();
+            if (_clip == null) { _clip = animation; _start = Time._time; }
+            else _queue.Enqueue(animation);
+        }
+        public bool isPlaying { get { Advance(); return _clip != null; } }
+        public bool IsPlaying(string name) { Advance(); return _clip == name; }
+
+        void Advance()
+        {
+            while (_clip != null && Time._time - _start >= 1.0)
+            {
+                _start += 1.0;
+                _clip = _queue.Count > 0 ? _queue.Dequeue() : null;
+            }
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool mute, loop;
+        [NonSerialized] bool _on;
+        [NonSerialized] double _start, _oneShotEnd;
+
+        public void Play() { _on = true; _start = Time._unscaled; }
+        public void Stop() { _on = false; _oneShotEnd = 0; }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) _oneShotEnd = Math.Max(_oneShotEnd, Time._unscaled + clip.length); }
+        public bool isPlaying => isActiveAndEnabled && (Time._unscaled < _oneShotEnd || _on && clip != null && (loop || Time._unscaled < _start + clip.length));
+    }
+
+    public class AudioLowPassFilter : Behaviour { }
+}
