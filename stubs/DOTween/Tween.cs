@@ -42,9 +42,7 @@ namespace DG.Tweening
             TweenManager.Add(this);
         }
 
-        public bool IsPlaying() { return active; }
-
-        public void Kill(bool complete = false)
+        internal void Kill(bool complete)
         {
             if (!active) return;
             if (!complete) { active = false; return; }
@@ -142,5 +140,13 @@ namespace DG.Tweening
                 default: return t; // Linear, Flash
             }
         }
+    }
+
+    // Kill and IsPlaying are extensions, so a tween that was never made (null) is ignored.
+    public static class TweenExtensions
+    {
+        public static bool IsPlaying(this Tween t) { return t != null && t.active; }
+
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.Kill(complete); }
     }
 }

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    internal sealed class Hooks { internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy; }
+    internal sealed class Hooks { internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnRenderObject; }
 
     internal static class Engine
     {
@@ -30,6 +30,7 @@ namespace UnityEngine
             {
                 Awake = Method(t, "Awake"), OnEnable = Method(t, "OnEnable"), Start = Method(t, "Start"), Update = Method(t, "Update"),
                 LateUpdate = Method(t, "LateUpdate"), OnDisable = Method(t, "OnDisable"), OnDestroy = Method(t, "OnDestroy"),
+                OnRenderObject = Method(t, "OnRenderObject"),
             };
             return HookCache[t] = h;
         }
@@ -71,7 +72,7 @@ namespace UnityEngine
             {
                 c._awake = true;
                 var h = HooksOf(c.GetType());
-                if (h.Update != null || h.LateUpdate != null) Updaters.Add(c);
+                if (h.Update != null || h.LateUpdate != null || h.OnRenderObject != null) Updaters.Add(c);
                 Call(c, h.Awake);
             }
             if (!c._enabledCalled && Live(c)) Enable(c);
@@ -248,6 +249,8 @@ namespace UnityEngine
             RunInvokes();
             RunBodies();
             RunUpdates(true);
+            // One camera renders a frame: OnRenderObject follows LateUpdate.
+            foreach (var c in Updaters.ToArray()) if (c._started && Live(c)) Call(c, HooksOf(c.GetType()).OnRenderObject);
             RunDestroys();
         }
 

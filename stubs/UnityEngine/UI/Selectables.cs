@@ -5,11 +5,16 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    // Takes the press and release itself, so they don't reach a handler above the button.
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] bool m_Interactable = true;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
