@@ -13,6 +13,12 @@ namespace UnityEngine
         public string tag = "Untagged";
 
         public GameObject(string name) : this(name, true, false) => Engine.Activate(this);
+        // Naming RectTransform among the components makes the object's transform a RectTransform.
+        public GameObject(string name, params Type[] components) : this(name, true, Array.IndexOf(components, typeof(RectTransform)) >= 0)
+        {
+            Engine.Activate(this);
+            foreach (var t in components) if (t != typeof(RectTransform)) AddComponent(t);
+        }
 
         internal GameObject(string name, bool scene, bool rect)
         {
