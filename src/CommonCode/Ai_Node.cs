@@ -99,6 +99,8 @@ namespace CommonCode
 				targetList.AddLast(addVal);
 			});
 
+			var distToTarget = new Func<Ai_Node, int>(node => Mathf.Abs(targetNode.getGlbPos().x - node.getGlbPos().x) + Mathf.Abs(targetNode.getGlbPos().y - node.getGlbPos().y));
+
 			var startNode = selfNode;
 			startNode._totalCost = 0;
 			startNode._historyCost = 0;
@@ -110,9 +112,15 @@ namespace CommonCode
 				open.Remove(curNode);
 				close.Add(curNode);
 
-				// Closed nodes are ranked by total cost, so the first entry is the best point
-				// reached so far and serves as the fallback goal.
-				insertNode(nearestNodeSortList, curNode);
+				// Closed nodes are ranked by their distance to the goal, so the first entry is the
+				// nearest point reached so far and serves as the fallback goal.
+				var nearNode = nearestNodeSortList.First;
+				while (nearNode != null && distToTarget(nearNode.Value) <= distToTarget(curNode))
+					nearNode = nearNode.Next;
+				if (nearNode == null)
+					nearestNodeSortList.AddLast(curNode);
+				else
+					nearestNodeSortList.AddBefore(nearNode, curNode);
 
 				foreach (var adjacentNode in curNode._adjacency)
 				{

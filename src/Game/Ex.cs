@@ -52,13 +52,14 @@ namespace Game
                 {
                     setGold += otherGold;
                 }
+                int coinGold = setGold;
                 
                 // Coins leave 0.02 s apart; each coin adds its gold, refreshes the UI and plays
                 // the sound only when it lands.
                 tran.DOPath(path, 0.6f, PathType.CatmullRom, PathMode.Full3D).SetDelay(sec).SetEase(Ease.InQuad).OnComplete(() =>
                 {
                     flyObj.safeDestory();
-                    Game_SaveLoad.sGold += setGold;
+                    Game_SaveLoad.sGold += coinGold;
                     Ui_Misc.Inst.refresh(false);
                     Vals.Inst._snd._snd_get_cherry.loaded.play();
                 });

@@ -533,6 +533,8 @@ namespace Game{
         static IEnumerator coLevelEnd(){
             _stayRandAward = true;
             _stayGetAward = true;
+            // loadObjsAndScene below rebuilds both cakes, so the data preloaded at the last win goes.
+            _nextTwoLevelData = null;
             Transform cakeTrans = _curLevelObj.transform;
             Vector3 cakeCenterPos = cakeTrans.position;
 
@@ -970,6 +972,7 @@ namespace Game{
                     var uiTitle = Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
                 }, null);
             }
+            Ui_Misc.Inst.rLevelAwardMsg.rectTransform.parent.gameObject.to(false);
 
             yield return null;
         }

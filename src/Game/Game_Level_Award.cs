@@ -211,6 +211,7 @@ namespace Game {
 					cakeTrans.DOMove(curObjPos.position, 1.2f, false).SetEase(Ease.InQuad);
 				}));
 
+				int landedNum = 0;
 				for (int ii=0;ii<cherryTransList.Length;++ii){
 					Vector3 throwPoint = mainCamTrans.position + mainCamTrans.forward*Random.Range(0.0f,8.0f);
 					int orderI = ii;
@@ -230,9 +231,9 @@ namespace Game {
 						goldTween.replay();
 						cherryTrans.DOKill();
 						cherryTrans.gameObject.safeDestory();
-						// Operator precedence makes this orderI plus 1/length, so from the second
-						// cherry on the lerp clamps at resGold.
-						float percent = orderI + 1f/cherryTransList.Length;
+						// Cherries land in random order, so the step counts landings, not orderI;
+						// the last one shows resGold.
+						float percent = ++landedNum/(float)cherryTransList.Length;
 						float resLerpGold = Mathf.Lerp(curGold, resGold, percent);
 						Game_SaveLoad.sGold = (int)resLerpGold;
 						Ui_Misc.Inst.refresh(false);

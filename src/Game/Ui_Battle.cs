@@ -272,7 +272,7 @@ namespace Game
                 {
                     _comboNumText.fontSize = 250;
                     Color c;
-                    ColorUtility.TryParseHtmlString("#fffff", out c);
+                    ColorUtility.TryParseHtmlString("#ffffff", out c);
                     _comboNumText.color = c;
                     _comboNumText.transform.localScale = new Vector3(2, 2, 1);
                     _comboNumText.transform.DOScale(new Vector3(1, 1, 1), 0.15f).

@@ -19,6 +19,8 @@ namespace UnityEngine
             Engine.Reset();
             Loader.Cache.Clear();
             Time.Reset();
+            Random.InitState(0);
+            Application.ResetLog();
             RenderSettings.Reset();
             Application.persistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "candles-save");
             ResourcesRoot = resourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Resources");

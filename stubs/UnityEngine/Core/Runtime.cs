@@ -53,6 +53,7 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
+        internal static void ResetLog() { logMessageReceived = null; logMessageReceivedThreaded = null; }
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
         public static bool isEditor => false;

@@ -1,0 +1,240 @@
+using System;
+using CommonCode;
+using Game;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules that jobs 13-20 rest on: unlock, selection, purchase callbacks, save defaults, Glb, Factory, RefGameObject.</summary>
+public class GameRuleTests2
+{
+    static int Count(string text, string part) => text.Split(part).Length - 1;
+
+    [Fact]
+    public void Unlock_Below250Gold_ShakesAndWarnsAndChangesNothing()
+    {
+        Play.Start();
+        Game_SaveLoad.sGold = 249;
+        Play.Do("tap Btn_CandleBook", "wait 3", "tap Btn_Unlock", "wait 0.05");
+        Assert.NotEqual(0f, Host.Find("Btn_Unlock").transform.localPosition.x);
+        Assert.True(Host.Find("Hud_GoldText").GetComponent<UnityEngine.UI.Text>().color.g < 0.9f); // turning red
+        Play.Do("wait 2");
+        Assert.Equal(Vector3.zero, Host.Find("Btn_Unlock").transform.localPosition);
+        Assert.Equal(249, Game_SaveLoad.sGold);
+        Assert.Equal("Candle_Red_sample", Game_SaveLoad.sSelectCandle);
+        Assert.False(Game_SaveLoad.hasCandle("Candle_Blue_sample") || Game_SaveLoad.hasCandle("Candle_Star_sample"));
+        Assert.DoesNotContain("New candle!", Play.Screen);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void Unlock_At250_RouletteTakesTheOnlyLockedCandle_ThenNoneLockedIsLogged()
+    {
+        Play.Start();
+        foreach (var n in new[] { "Candle_Blue_sample", "Candle_Green_sample", "Candle_Star_sample" }) Game_SaveLoad.unlockCandle(n);
+        Game_SaveLoad.sGold = 250;
+        Play.Do("tap Btn_CandleBook", "wait 3", "tap Btn_Unlock", "wait 1.5");
+        Assert.Equal("Candle_Heart_sample", Game_SaveLoad.sSelectCandle);
+        Assert.True(Game_SaveLoad.hasCandle("Candle_Heart_sample"));
+        Assert.Equal(0, Game_SaveLoad.sGold);
+        Play.Do("tap Btn_RandomBack", "wait 2");
+        Assert.Contains("Txt_TabCount1 \"2/2\"", Play.Screen);
+
+        Game_SaveLoad.sGold = 300;
+        Play.Do("tap Btn_Unlock", "wait 1.5");
+        Assert.Contains("log: no candle is lock", Play.Log.ToString());
+        Assert.Equal(300, Game_SaveLoad.sGold);
+        Assert.DoesNotContain("New candle!", Play.Screen);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void BookPlay_LockedChoiceRefused_OwnedChoicePlaysTheLevelWithIt()
+    {
+        Play.Start();
+        Game_SaveLoad.unlockCandle("Candle_Star_sample");
+        Play.Do("tap Btn_CandleBook", "wait 3", "drag CandleScroll -720 0", "wait 2", "tap Btn_Play", "wait 1");
+        Assert.Contains("log: candle islock", Play.Log.ToString());
+        Assert.True(Play.Shows("Ui_CandleBook") && !Play.Shows("Ui_Battle"));
+        Assert.Equal("Candle_Red_sample", Game_SaveLoad.sSelectCandle);
+
+        Play.Do("drag TopScroll -200 0", "wait 2", "tap Btn_Play", "wait 3"); // the Fancy tab: Candle_Star first
+        Assert.Equal("Candle_Star_sample", Game_SaveLoad.sSelectCandle);
+        Assert.True(Play.Shows("Ui_Battle") && !Play.Shows("Ui_CandleBook"));
+        Assert.True(Play.Shows("Candle_Star") && !Play.Shows("Candle_Red"));
+        Play.Clean();
+    }
+
+    [Fact]
+    public void Purchase_WithoutWaitingCallback_ActsByProductId()
+    {
+        Play.Start();
+        var a = UnityAndroid.Inst;
+        a.JavaCall("Purchase|com.candles.gold100");
+        Assert.Contains("Hud_GoldText \"200\"", Play.Screen);
+        a.JavaCall("Purchase|com.candles.gold300");
+        Assert.Equal(500, Game_SaveLoad.sGold);
+        a.JavaCall("Purchase|com.candles.gold500");
+        Assert.Equal(1000, Game_SaveLoad.sGold);
+        a.JavaCall("Purchase|com.candles.unknown");
+        a.JavaCall("Purchase");
+        Assert.True(Game_SaveLoad.sIsShowAd);
+        a.JavaCall("Purchase|com.candles.noads");
+        Assert.False(Game_SaveLoad.sIsShowAd);
+        Assert.Equal(1000, Game_SaveLoad.sGold);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void Purchase_WaitingBuyCallbackRunsInsteadOfTheId_Once()
+    {
+        Play.Start();
+        Play.Do("tap Btn_NoAds", "wait 0.5"); // asks the store; unpaid, so it waits
+        Assert.True(Game_SaveLoad.sIsShowAd);
+        UnityAndroid.Inst.JavaCall("Purchase|com.candles.gold500");
+        Assert.False(Game_SaveLoad.sIsShowAd);
+        Assert.Equal(100, Game_SaveLoad.sGold);
+        UnityAndroid.Inst.JavaCall("Purchase|com.candles.gold500");
+        Assert.Equal(600, Game_SaveLoad.sGold);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void AdCallbacks_RunTheWaitingOneOnce_AndClearBoth()
+    {
+        Play.Start();
+        var a = UnityAndroid.Inst;
+        int ok = 0, cancel = 0;
+        a.JavaCall("OnVideoAdReward");
+        a.JavaCall("OnVideoAdClosed"); // nothing waiting
+        a.showAdReward(() => ok++, () => cancel++);
+        a.JavaCall("OnVideoAdReward");
+        a.JavaCall("OnVideoAdReward");
+        a.JavaCall("OnVideoAdClosed");
+        Assert.Equal((1, 0), (ok, cancel));
+        a.showAdReward(() => ok++, () => cancel++);
+        a.JavaCall("OnVideoAdClosed");
+        a.JavaCall("OnVideoAdReward");
+        Assert.Equal((1, 1), (ok, cancel));
+        a.showAdReward(() => ok++);
+        a.JavaCall("OnVideoAdClosed"); // no cancel given
+        a.JavaCall("OnVideoAdReward");
+        Assert.Equal((1, 1), (ok, cancel));
+        Play.Clean();
+    }
+
+    [Fact]
+    public void Save_FreshDefaults_StoredNoAdsKept_MissingSelectionIsAFreshSave()
+    {
+        Play.Start();
+        Assert.True(Game_SaveLoad.hasCandle("Candle_Red_sample"));
+        foreach (var n in new[] { "Blue", "Green", "Star", "Heart" }) Assert.False(Game_SaveLoad.hasCandle($"Candle_{n}_sample"));
+        Assert.False(Game_SaveLoad.sEvaluste);
+        Assert.Equal((0, 0, 0, 0), (Game_SaveLoad.sHighScore, Game_SaveLoad.sHighLevel, Game_SaveLoad.sClearLevel, Game_SaveLoad.sStayLevelIndexEndless));
+        Assert.True(Game_SaveLoad.sIsShowAd && PlayerPrefs.HasKey("sIsShowAd"));
+        Assert.True(Game_SaveLoad.sGameBgm && Game_SaveLoad.sGameSound && !Game_SaveLoad.sShareReward);
+        Assert.Equal((3, "0"), (Game_SaveLoad.sAdStore, Game_SaveLoad.sLastAdStoreTime));
+        Assert.InRange(long.Parse(Game_SaveLoad.sGiftTime) - Ui_Title.DateTimeToLong(DateTime.Now), -60, 1);
+
+        Game_SaveLoad.sIsShowAd = false;
+        Game_SaveLoad.sGold = 999;
+        Play.Start(keepSave: true);
+        Assert.False(Game_SaveLoad.sIsShowAd);
+        Assert.Equal(999, Game_SaveLoad.sGold);
+
+        PlayerPrefs.DeleteKey("sSelectCandle");
+        Play.Start(keepSave: true);
+        Assert.Equal("Candle_Red_sample", Game_SaveLoad.sSelectCandle);
+        Assert.Equal(Config_Dalvetor.Inst._startGoldNum, Game_SaveLoad.sGold);
+        Assert.False(Game_SaveLoad.sIsShowAd);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void GlbInst_OneLiveInstancePerPrefab_NewOneAfterDestroy()
+    {
+        Play.Start();
+        var cherry = Resources.Load<GameObject>("prefab/objs/Cherry");
+        var a = cherry.glbInst();
+        Assert.Same(a, Resources.Load<GameObject>("prefab/objs/Cherry").glbInst());
+        Assert.Same(Glb.Obj.transform, a.transform.parent);
+        Assert.NotSame(a, Resources.Load<GameObject>("prefab/objs/Block_Candle").glbInst());
+        a.SetActive(false);
+        Assert.Same(a, cherry.glbInst()); // hidden, still alive
+        UnityEngine.Object.Destroy(a);
+        Play.Do("wait 0.05");
+        var b = cherry.glbInst();
+        Assert.True(b != null && !ReferenceEquals(a, b) && b.activeSelf);
+        Assert.Same(b, cherry.glbInst());
+        Play.Clean();
+    }
+
+    [Fact]
+    public void CoFunc_RepeatsUntilTrue_SameKeyReplaces_StopsByKeyAndByKeyPart()
+    {
+        Play.Start();
+        int n = 0, m = 0, k1 = 0, k2 = 0, k3 = 0;
+        Glb.coFunc("count", () => ++n >= 3);
+        Assert.Equal(1, n); // called at once
+        Play.Do("wait 0.5");
+        Assert.Equal(3, n);
+
+        Glb.coFunc("slow", () => { m++; return false; }, 0.25f);
+        Play.Do("wait 0.6");
+        Assert.Equal(3, m);
+        "slow".coFunc(() => { m += 100; return false; });
+        Play.Do("wait 0.5");
+        Assert.Equal(3, m % 100);
+        Glb.coFuncStop("slow");
+        int before = m;
+
+        Glb.coFunc("fx chase", () => { k1++; return false; });
+        Glb.coFunc("fx spin", () => { k2++; return false; });
+        Glb.coFunc("other", () => { k3++; return false; });
+        Glb.coFuncStop_KeyMatch("fx");
+        Play.Do("wait 0.2");
+        Assert.Equal((1, 1), (k1, k2));
+        Assert.True(k3 > 5);
+        Assert.Equal(before, m);
+        "other".coFuncStop();
+        int k3Stopped = k3;
+        Play.Do("wait 0.2");
+        Assert.Equal(k3Stopped, k3);
+        Play.Clean();
+    }
+
+    [Fact]
+    public void FactoryCreate_EachLevelTypeByName_UnknownNameLogsAndGivesNull()
+    {
+        Play.Reset();
+        foreach (eLevelType t in Enum.GetValues(typeof(eLevelType)))
+        {
+            var p = Factory.create(t.ToString());
+            Assert.Equal(t.ToString(), p.GetType().Name);
+            Assert.NotSame(p, Factory.create(t.ToString()));
+        }
+        Play.Clean();
+        Assert.Null(Factory.create("NoSuchLevel"));
+        Assert.Null(Factory.create("NoSuchLevel"));
+        Assert.Equal(2, Count(Play.Log.ToString(), "error: no product : NoSuchLevel"));
+        Assert.Null(Factory.create("Vals")); // a type, but no product
+    }
+
+    [Fact]
+    public void RefGameObject_LoadsARealPath_NameIsTheLastPart_MissingPathGivesNull()
+    {
+        Play.Reset();
+        var r = new RefGameObject { _path = "prefab/objs/Cherry" };
+        Assert.Equal("Cherry", r.rResName);
+        Assert.Equal("Cherry", r.loaded.name);
+        Assert.NotNull(r.loaded.GetComponent<SphereCollider>());
+        Assert.Equal("Glb", new RefGameObject { _path = "Glb" }.rResName);
+        var missing = new RefGameObject { _path = "prefab/objs/NoSuch" };
+        Assert.Null(missing.loaded);
+        Assert.Equal("NoSuch", missing.rResName);
+        Assert.Equal("", new RefGameObject().rResName);
+        Assert.Null(new RefGameObject().loaded);
+        Assert.Equal("Ui_Title", Vals.Inst._ui._uiTitle.rResName);
+        Assert.NotNull(Vals.Inst._ui._uiTitle.loaded.GetComponent<Ui_Title>());
+        Play.Clean();
+    }
+}
