@@ -19,6 +19,7 @@ public static class Program
         Host.Reset(save);
         if (scene == "sdk") MakeSdkPanel();
         else new GameObject("Main").AddComponent<global::Main>();
+        Host.Step(); // the first frame, as a scene shows it
 
         string line;
         while ((line = Console.ReadLine()) != null) Run(line.Trim());

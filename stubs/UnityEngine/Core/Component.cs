@@ -9,8 +9,8 @@ namespace UnityEngine
         internal GameObject _go;
         internal bool _awake, _started, _startQueued, _enabledCalled;
 
-        public GameObject gameObject => _go;
-        public Transform transform => _go?._transform;
+        public GameObject gameObject => Alive(this) ? _go : throw new MissingReferenceException(GetType().Name);
+        public Transform transform => Alive(this) ? _go?._transform : throw new MissingReferenceException(GetType().Name);
         public T GetComponent<T>() => _go.GetComponent<T>();
         public Component GetComponent(Type type) => _go.GetComponent(type);
         public T[] GetComponents<T>() => _go.GetComponents<T>();

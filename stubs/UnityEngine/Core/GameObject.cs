@@ -30,7 +30,7 @@ namespace UnityEngine
             if (scene) Engine.Scene.Add(this);
         }
 
-        public Transform transform => _transform;
+        public Transform transform => Alive(this) ? _transform : throw new MissingReferenceException(name);
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !_destroyed && _activeSelf && (_transform._parent == null || _transform._parent._go.activeInHierarchy);

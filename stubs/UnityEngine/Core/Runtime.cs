@@ -45,6 +45,8 @@ namespace UnityEngine
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+    // What Unity throws when a destroyed object is still used.
+    public class MissingReferenceException : Exception { public MissingReferenceException(string name) : base("The object of type " + name + " has been destroyed but you are still trying to access it.") { } }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
