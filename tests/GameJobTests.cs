@@ -130,6 +130,9 @@ public class GameJobTests
         // The store answers the waiting purchase (no id: only the button's callback can act).
         UnityAndroid.Inst.JavaCall("Purchase|");
         Assert.False(Game_SaveLoad.sIsShowAd);
+        // The callback runs once: the next answer acts by its product id.
+        UnityAndroid.Inst.JavaCall("Purchase|com.candles.gold500");
+        Assert.Equal(600, Game_SaveLoad.sGold);
         Play.Do("tap Btn_NoAds");
         Assert.Contains("log: you already have the noads", Play.Log.ToString());
 

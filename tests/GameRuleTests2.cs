@@ -85,20 +85,6 @@ public class GameRuleTests2
     }
 
     [Fact]
-    public void Purchase_WaitingBuyCallbackRunsInsteadOfTheId_Once()
-    {
-        Play.Start();
-        Play.Do("tap Btn_NoAds", "wait 0.5"); // asks the store; unpaid, so it waits
-        Assert.True(Game_SaveLoad.sIsShowAd);
-        UnityAndroid.Inst.JavaCall("Purchase|com.candles.gold500");
-        Assert.False(Game_SaveLoad.sIsShowAd);
-        Assert.Equal(100, Game_SaveLoad.sGold);
-        UnityAndroid.Inst.JavaCall("Purchase|com.candles.gold500");
-        Assert.Equal(600, Game_SaveLoad.sGold);
-        Play.Clean();
-    }
-
-    [Fact]
     public void AdCallbacks_RunTheWaitingOneOnce_AndClearBoth()
     {
         Play.Start();

@@ -13,12 +13,10 @@ namespace CommonCode
 	}
 
 	/// <summary>
-	/// An object reference found by its key (Ex.find).
+	/// An object reference found by its key (Ex.find): a KeyVal holding a reference.
 	/// </summary>
 	[Serializable]
-	public class KeyRef<T>
+	public class KeyRef<T> : KeyVal<T>
 	{
-		public string _key;
-		public T _val;
 	}
 }

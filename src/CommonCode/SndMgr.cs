@@ -14,7 +14,6 @@ namespace CommonCode
 
 		private AudioSource _bgm;
 		private AudioSource _snd;
-		private bool _isBgmOn;
 
 		public static SndMgr Inst
 		{
@@ -89,8 +88,7 @@ namespace CommonCode
 			_bgm.Stop();
 			_bgm.clip = clip;
 			_bgm.loop = loop;
-			_isBgmOn = clip != null;
-			if( _isBgmOn )
+			if( clip != null )
 			{
 				_bgm.Play();
 			}
@@ -106,12 +104,11 @@ namespace CommonCode
 			if( stop )
 			{
 				_bgm.Stop();
-				_isBgmOn = false;
 				return;
 			}
 
 			AudioClip clip = (bgmName == null) ? _bgm.clip : (bgmName.Length == 0 ? _bgmDefault : Resources.Load<AudioClip>( bgmName ));
-			if( restart == false && _isBgmOn && _bgm.clip == clip )
+			if( restart == false && _bgm.isPlaying && _bgm.clip == clip )
 			{
 				return;
 			}

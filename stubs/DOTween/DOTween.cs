@@ -28,7 +28,8 @@ namespace DG.Tweening
     {
         static readonly List<Tween> _tweens = new List<Tween>();
         static bool _hooked;
-        internal static System.Random random = new System.Random(1234);
+        const int Seed = 1234;
+        internal static System.Random random = new System.Random(Seed);
 
         internal static void Add(Tween t)
         {
@@ -46,7 +47,7 @@ namespace DG.Tweening
         {
             foreach (var t in _tweens) t.active = false;
             _tweens.Clear();
-            random = new System.Random(1234);
+            random = new System.Random(Seed);
         }
 
         static void Update()

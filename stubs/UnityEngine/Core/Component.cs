@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not Unity's code): Component, Behaviour and MonoBehaviour.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -12,7 +11,6 @@ namespace UnityEngine
         public GameObject gameObject => Alive(this) ? _go : throw new MissingReferenceException(GetType().Name);
         public Transform transform => Alive(this) ? _go?._transform : throw new MissingReferenceException(GetType().Name);
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type type) => _go.GetComponent(type);
         public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
@@ -42,7 +40,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) { if (routine != null) Engine.StopCoroutines(this, c => c._root == routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
         public void CancelInvoke() => Engine.CancelInvoke(this);

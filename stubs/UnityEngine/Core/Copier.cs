@@ -12,7 +12,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // mode: 0 = as the original (at the root), 1 = under parent with local values, 2 = under parent keeping the original's world pose, 3 = at position/rotation (under parent if given)
+        // mode: 0 = as the original (at the root), 1 = under parent with local values, 2 = at position/rotation (under parent if given)
         internal static Object Instantiate(Object original, Transform parent, int mode, Vector3 pos, Quaternion rot)
         {
             if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -30,10 +30,9 @@ namespace UnityEngine
             var root = Build(src, null, map, pairs);
             root._name = src._name + "(Clone)";
             foreach (var (a, b) in pairs) CopyFields(a, b, map, 0);
-            Transform t = root._transform, st = src._transform;
+            Transform t = root._transform;
             if (mode == 1) t.SetParent(parent, false);
-            else if (mode == 2) { t._lp = st.position; t._lr = st.rotation; t._ls = st.lossyScale; t.SetParent(parent, true); }
-            else if (mode == 3) { t.SetParent(parent, false); t.position = pos; t.rotation = rot; }
+            else if (mode == 2) { t.SetParent(parent, false); t.position = pos; t.rotation = rot; }
             if (root.activeInHierarchy) Engine.Activate(root);
             return map[original];
         }

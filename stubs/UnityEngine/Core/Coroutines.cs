@@ -4,15 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float _seconds;
         public WaitForSeconds(float seconds) => _seconds = seconds;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour _owner;
         internal readonly IEnumerator _root;
@@ -31,7 +29,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         readonly int _frame = Time.frameCount;
         public bool isDone => Time.frameCount > _frame;

@@ -11,7 +11,8 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static event Action Updating;
         public static event Action Resetting;
-        internal static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+        static string DefaultResourcesRoot => Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static string ResourcesRoot = DefaultResourcesRoot;
 
         public static void Reset(string persistentDataPath = null, string resourcesRoot = null)
         {
@@ -22,8 +23,8 @@ namespace UnityEngine
             Random.InitState(0);
             Application.ResetLog();
             RenderSettings.Reset();
-            Application.persistentDataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "candles-save");
-            ResourcesRoot = resourcesRoot ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+            Application.persistentDataPath = persistentDataPath ?? Application.DefaultPersistentDataPath;
+            ResourcesRoot = resourcesRoot ?? DefaultResourcesRoot;
             PlayerPrefs.Load();
         }
 

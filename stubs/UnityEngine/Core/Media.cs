@@ -41,8 +41,6 @@ namespace UnityEngine
             if (_clip == null) { _clip = animation; _start = Time._time; }
             else _queue.Enqueue(animation);
         }
-        public bool isPlaying { get { Advance(); return _clip != null; } }
-        public bool IsPlaying(string name) { Advance(); return _clip == name; }
 
         void Advance()
         {

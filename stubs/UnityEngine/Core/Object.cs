@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (not Unity's code): Object (null semantics, Instantiate, Destroy) and ScriptableObject.
-using System;
-
 namespace UnityEngine
 {
     public class Object
@@ -32,13 +30,10 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Copier.Instantiate(original, null, 0, default, default);
         public static Object Instantiate(Object original, Transform parent) => Copier.Instantiate(original, parent, 1, default, default);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Copier.Instantiate(original, parent, instantiateInWorldSpace ? 2 : 1, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copier.Instantiate(original, null, 3, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Copier.Instantiate(original, parent, 3, position, rotation);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copier.Instantiate(original, null, 2, position, rotation);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Copier.Instantiate(original, parent, 2, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not Unity's code): colliders, rigidbodies, and ray / sphere casts against sphere and box colliders.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -28,7 +27,7 @@ namespace UnityEngine
             if (cc <= 0f)
             {
                 if (r <= 0f) return false;
-                hit = new RaycastHit { collider = this, point = o, normal = -d, distance = 0f };
+                hit = new RaycastHit { collider = this, point = o, distance = 0f };
                 return true;
             }
             float disc = b * b - cc;
@@ -36,7 +35,7 @@ namespace UnityEngine
             float dist = -b - Mathf.Sqrt(disc);
             if (dist > max) return false;
             var n = (o + d * dist - c).normalized;
-            hit = new RaycastHit { collider = this, point = c + n * R, normal = n, distance = dist };
+            hit = new RaycastHit { collider = this, point = c + n * R, distance = dist };
             return true;
         }
     }
@@ -62,7 +61,6 @@ namespace UnityEngine
             }
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
-            float sign = 0f;
             for (int i = 0; i < 3; i++)
             {
                 if (Mathf.Abs(pd[i]) < 1e-9f)
@@ -70,9 +68,9 @@ namespace UnityEngine
                     if (po[i] < lo1[i] || po[i] > hi1[i]) return false;
                     continue;
                 }
-                float t1 = (lo1[i] - po[i]) / pd[i], t2 = (hi1[i] - po[i]) / pd[i], s = -1f;
-                if (t1 > t2) { (t1, t2) = (t2, t1); s = 1f; }
-                if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
+                float t1 = (lo1[i] - po[i]) / pd[i], t2 = (hi1[i] - po[i]) / pd[i];
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > tmin) { tmin = t1; axis = i; }
                 if (t2 < tmax) tmax = t2;
                 if (tmin > tmax) return false;
             }
@@ -80,18 +78,13 @@ namespace UnityEngine
             if (tmin <= 0f || axis < 0)
             {
                 if (r <= 0f) return false;
-                hit = new RaycastHit { collider = this, point = o, normal = -d, distance = 0f };
+                hit = new RaycastHit { collider = this, point = o, distance = 0f };
                 return true;
             }
             if (tmin > max) return false;
             var p = new float[3];
             for (int i = 0; i < 3; i++) p[i] = Mathf.Clamp(po[i] + pd[i] * tmin, lo0[i], hi0[i]);
-            var ln = new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
-            var n = new Vector3(
-                w2l.m00 * ln.x + w2l.m10 * ln.y + w2l.m20 * ln.z,
-                w2l.m01 * ln.x + w2l.m11 * ln.y + w2l.m21 * ln.z,
-                w2l.m02 * ln.x + w2l.m12 * ln.y + w2l.m22 * ln.z).normalized;
-            hit = new RaycastHit { collider = this, point = l2w.MultiplyPoint3x4(new Vector3(p[0], p[1], p[2])), normal = n, distance = tmin };
+            hit = new RaycastHit { collider = this, point = l2w.MultiplyPoint3x4(new Vector3(p[0], p[1], p[2])), distance = tmin };
             return true;
         }
     }
@@ -100,9 +93,7 @@ namespace UnityEngine
     {
         public Collider collider;
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
-        public Transform transform => collider?.transform;
     }
 
     public class Rigidbody : Component

@@ -21,7 +21,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         public int sortingOrder;
         [NonSerialized] Material _own;
@@ -39,7 +38,6 @@ namespace UnityEngine
                 }
                 return _own;
             }
-            set => sharedMaterial = _own = value;
         }
 
         public void GetPropertyBlock(MaterialPropertyBlock dest) => dest.CopyFrom(_block);
@@ -73,7 +71,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         public void SetFloat(string name, float value) => _values[name] = value;
         public void SetColor(string name, Color value) => _values[name] = value;
-        public float GetFloat(string name) => _values.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public Color GetColor(string name) => _values.TryGetValue(name, out var v) && v is Color c ? c : default;
         internal void CopyFrom(MaterialPropertyBlock other)
         {

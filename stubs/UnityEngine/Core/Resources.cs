@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public static Object Load(string path) => Loader.Load(path);
         public static T Load<T>(string path) where T : Object => Loader.Fit(Load(path), typeof(T), path, false) as T;
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(Load<T>(path));
     }
 

@@ -42,33 +42,32 @@ namespace UnityEngine
         public static int height => 1280;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
     // What Unity throws when a destroyed object is still used.
     public class MissingReferenceException : Exception { public MissingReferenceException(string name) : base("The object of type " + name + " has been destroyed but you are still trying to access it.") { } }
 
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Log = 3, Exception = 4 }
 
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        internal static void ResetLog() { logMessageReceived = null; logMessageReceivedThreaded = null; }
+        internal static void ResetLog() => logMessageReceivedThreaded = null;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static int targetFrameRate = -1;
-        public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "candles-save");
+        internal static string DefaultPersistentDataPath => Path.Combine(Path.GetTempPath(), "candles-save");
+        public static string persistentDataPath { get; internal set; } = DefaultPersistentDataPath;
         public static void OpenURL(string url) => Host.Output("open url: " + url);
 
         internal static void Raise(string condition, string stack, LogType type)
         {
-            foreach (var h in new[] { logMessageReceived, logMessageReceivedThreaded })
-                if (h != null)
-                    foreach (LogCallback d in h.GetInvocationList())
-                        try { d(condition, stack, type); } catch { }
+            if (logMessageReceivedThreaded == null) return;
+            foreach (LogCallback d in logMessageReceivedThreaded.GetInvocationList())
+                try { d(condition, stack, type); } catch { }
         }
     }
 

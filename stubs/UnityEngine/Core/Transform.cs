@@ -32,7 +32,6 @@ namespace UnityEngine
         public Vector3 lossyScale => _parent == null ? _ls : Vector3.Scale(_parent.lossyScale, _ls);
 
         public Vector3 forward { get => rotation * Vector3.forward; set { if (value.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 
         public Matrix4x4 localToWorldMatrix

@@ -10,17 +10,7 @@ namespace UnityEngine
         Keyframe[] m_Keys;
 
         public AnimationCurve() { m_Keys = new Keyframe[0]; }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])m_Keys.Clone();
-            set => m_Keys = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray();
-        }
-
-        public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
+        public AnimationCurve(params Keyframe[] keys) { m_Keys = keys == null ? new Keyframe[0] : keys.OrderBy(k => k.time).ToArray(); }
 
         public float Evaluate(float time)
         {

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not Unity's code): ColorUtility.
-using System;
 using System.Globalization;
 
 namespace UnityEngine

@@ -24,34 +24,14 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+        public enum InputButton { Left = 0 }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-        public Vector3 worldPosition;
-    }
+        public PointerEventData(EventSystem eventSystem) { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
-        public bool dragging { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): Graphic, MaskableGraphic, Image and Text (state only, nothing is drawn).
+// Stand-in for the Unity engine (not Unity's code): Graphic, Image and Text (state only, nothing is drawn).
 using System;
 using UnityEngine.EventSystems;
 
@@ -12,16 +12,14 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] float m_FillAmount = 1f;
 
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Math.Clamp(value, 0f, 1f); }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
         [SerializeField] int m_FontSize = 14;

@@ -32,8 +32,6 @@ namespace UnityEngine
             Bubble<IPointerDownHandler>(go, h => h.OnPointerDown(ev));
             GameObject target = go == null || !go.activeInHierarchy ? null
                 : HandlerObject<IDragHandler>(go) ?? HandlerObject<IBeginDragHandler>(go);
-            ev.pointerDrag = target;
-            ev.dragging = target != null;
             Deliver<IBeginDragHandler>(target, h => h.OnBeginDrag(ev));
             var step = new Vector2(dx / 10f, dy / 10f);
             for (int i = 0; i < 10; i++)
@@ -44,7 +42,6 @@ namespace UnityEngine
                 Step();
             }
             Deliver<IEndDragHandler>(target, h => h.OnEndDrag(ev));
-            ev.dragging = false;
             ev.delta = new Vector2(0, 0);
             if (go != null && go.activeInHierarchy) Bubble<IPointerUpHandler>(go, h => h.OnPointerUp(ev));
             return true;
@@ -91,17 +88,10 @@ namespace UnityEngine
         static PointerEventData NewPointer(GameObject go)
         {
             Vector3 p = go.transform.position;
-            var hit = new RaycastResult { gameObject = go, worldPosition = p };
             return new PointerEventData(EventSystem.current)
             {
                 position = new Vector2(p.x, p.y),
-                pressPosition = new Vector2(p.x, p.y),
                 button = PointerEventData.InputButton.Left,
-                clickCount = 1,
-                pointerPress = go,
-                pointerEnter = go,
-                pointerCurrentRaycast = hit,
-                pointerPressRaycast = hit,
             };
         }
 

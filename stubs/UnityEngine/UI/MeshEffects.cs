@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not Unity's code): UIVertex, VertexHelper and the mesh effects BaseMeshEffect, Shadow, Outline.
-using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -8,18 +7,12 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
-        public Vector4 uv0;
 
         public static UIVertex simpleVert = new UIVertex
         {
             position = new Vector3(0, 0, 0),
-            normal = new Vector3(0, 0, -1),
-            tangent = new Vector4(1, 0, 0, -1),
             color = new Color32(255, 255, 255, 255),
-            uv0 = new Vector4(0, 0, 0, 0),
         };
     }
 }
@@ -27,25 +20,21 @@ namespace UnityEngine
 namespace UnityEngine.UI
 {
     // A mesh under construction: vertices plus a triangle index list.
-    public class VertexHelper : IDisposable
+    public class VertexHelper
     {
         readonly List<UIVertex> _verts = new List<UIVertex>();
         readonly List<int> _indices = new List<int>();
 
         public int currentVertCount => _verts.Count;
-        public int currentIndexCount => _indices.Count;
 
         public void Clear() { _verts.Clear(); _indices.Clear(); }
-        public void Dispose() => Clear();
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = _verts[i];
-        public void SetUIVertex(UIVertex vertex, int i) => _verts[i] = vertex;
 
-        public void AddVert(UIVertex v) => _verts.Add(v);
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0)
         {
             var v = UIVertex.simpleVert;
-            v.position = position; v.color = color; v.uv0 = uv0;
+            v.position = position; v.color = color;
             _verts.Add(v);
         }
 
@@ -79,7 +68,7 @@ namespace UnityEngine.UI
         [SerializeField] bool m_UseGraphicAlpha = true;
 
         public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; }
-        public Vector2 effectDistance { get => m_EffectDistance; set => m_EffectDistance = value; }
+        public Vector2 effectDistance => m_EffectDistance;
         public bool useGraphicAlpha { get => m_UseGraphicAlpha; set => m_UseGraphicAlpha = value; }
 
         // Duplicates verts[start, end): the copies, unchanged, go to the end of the list, and the

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): ScrollRect, a view whose content rect is dragged, keeps moving (inertia), springs back (elastic) and is kept in step with its scrollbars.
+// Stand-in for the Unity engine (not Unity's code): ScrollRect, a view whose content rect is dragged, keeps moving (inertia), springs back (elastic) and is kept in step with its horizontal scrollbar.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -7,19 +7,16 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
-        [SerializeField] MovementType m_MovementType = MovementType.Elastic;
         [SerializeField] float m_Elasticity = 0.1f;
         [SerializeField] bool m_Inertia = true;
         [SerializeField] float m_DecelerationRate = 0.135f;
         [SerializeField] RectTransform m_Viewport;
         [SerializeField] Scrollbar m_HorizontalScrollbar;
-        [SerializeField] Scrollbar m_VerticalScrollbar;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         // Runtime state, not copied by Instantiate.
@@ -29,27 +26,20 @@ namespace UnityEngine.UI
         [NonSerialized] Vector2 _velPos;       // content position at the last frame of a drag
         [NonSerialized] Vector2 _lastPos;      // what listeners last heard
         [NonSerialized] float _lastW, _lastH;
-        [NonSerialized] Scrollbar _hookedH, _hookedV;
-        [NonSerialized] UnityAction<float> _onH, _onV;
+        [NonSerialized] Scrollbar _hookedH;
+        [NonSerialized] UnityAction<float> _onH;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
         public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public Vector2 velocity { get => _velocity; set => _velocity = value; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public ScrollRectEvent onValueChanged => m_OnValueChanged;
         public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set { m_HorizontalScrollbar = value; if (IsActive()) Hook(); } }
-        public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set { m_VerticalScrollbar = value; if (IsActive()) Hook(); } }
 
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
-        public float horizontalNormalizedPosition { get => Normalized(0); set => SetNormalized(0, value, null); }
-        public float verticalNormalizedPosition { get => Normalized(1); set => SetNormalized(1, value, null); }
+        public Vector2 normalizedPosition => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
+        public float horizontalNormalizedPosition => Normalized(0);
+        public float verticalNormalizedPosition => Normalized(1);
 
         RectTransform View => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
@@ -105,39 +95,24 @@ namespace UnityEngine.UI
             Changed(from);
         }
 
-        // Scrollbars follow the content (without raising their own event); listeners hear the new position.
+        // The scrollbar follows the content (without raising its own event); listeners hear the new position.
         void Changed(Scrollbar from)
         {
             _lastPos = m_Content.anchoredPosition;
             _lastW = Size(m_Content, 0) - Size(View, 0);
             _lastH = Size(m_Content, 1) - Size(View, 1);
-            SyncBar(m_HorizontalScrollbar, 0, from);
-            SyncBar(m_VerticalScrollbar, 1, from);
+            if (m_HorizontalScrollbar != null && m_HorizontalScrollbar != from) m_HorizontalScrollbar.Set(Normalized(0), false);
             m_OnValueChanged.Invoke(normalizedPosition);
-        }
-
-        void SyncBar(Scrollbar bar, int a, Scrollbar from)
-        {
-            if (bar == null) return;
-            float c = Size(m_Content, a);
-            bar.size = c > 0 ? Math.Clamp(Size(View, a) / c, 0f, 1f) : 1;
-            if (bar != from) bar.Set(Normalized(a), false);
         }
 
         void Hook()
         {
-            if (_onH == null) { _onH = v => SetNormalized(0, v, m_HorizontalScrollbar); _onV = v => SetNormalized(1, v, m_VerticalScrollbar); }
+            if (_onH == null) _onH = v => SetNormalized(0, v, m_HorizontalScrollbar);
             if (!ReferenceEquals(_hookedH, m_HorizontalScrollbar))
             {
                 if ((object)_hookedH != null) _hookedH.onValueChanged.RemoveListener(_onH);
                 _hookedH = m_HorizontalScrollbar;
                 if (_hookedH != null) _hookedH.onValueChanged.AddListener(_onH);
-            }
-            if (!ReferenceEquals(_hookedV, m_VerticalScrollbar))
-            {
-                if ((object)_hookedV != null) _hookedV.onValueChanged.RemoveListener(_onV);
-                _hookedV = m_VerticalScrollbar;
-                if (_hookedV != null) _hookedV.onValueChanged.AddListener(_onV);
             }
         }
 
@@ -146,8 +121,7 @@ namespace UnityEngine.UI
         protected override void OnDisable()
         {
             if ((object)_hookedH != null) _hookedH.onValueChanged.RemoveListener(_onH);
-            if ((object)_hookedV != null) _hookedV.onValueChanged.RemoveListener(_onV);
-            _hookedH = _hookedV = null;
+            _hookedH = null;
             _dragging = false;
             _velocity = new Vector2(0, 0);
         }
@@ -163,7 +137,7 @@ namespace UnityEngine.UI
         }
 
         // Moves the content by the pointer's delta along the enabled axes; past the ends an elastic
-        // view gives way less and less (never more than one view size), a clamped one stops.
+        // view gives way less and less (never more than one view size).
         public virtual void OnDrag(PointerEventData eventData)
         {
             if (!_dragging || eventData == null || eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null) return;
@@ -173,16 +147,13 @@ namespace UnityEngine.UI
                 if (!(a == 0 ? m_Horizontal : m_Vertical)) continue;
                 float p = Get(_dragPos, a) + Get(eventData.delta, a);
                 _dragPos = With(_dragPos, a, p);
-                if (m_MovementType != MovementType.Unrestricted)
+                float inside = Clamp(a, p), over = p - inside;
+                if (over != 0)
                 {
-                    float inside = Clamp(a, p), over = p - inside;
-                    if (m_MovementType == MovementType.Elastic && over != 0)
-                    {
-                        float v = Size(View, a);
-                        inside += v > 0 ? over * v / (v + MathF.Abs(over)) : 0;
-                    }
-                    p = inside;
+                    float v = Size(View, a);
+                    inside += v > 0 ? over * v / (v + MathF.Abs(over)) : 0;
                 }
+                p = inside;
                 pos = With(pos, a, p);
             }
             SetContent(pos, null);
@@ -194,7 +165,7 @@ namespace UnityEngine.UI
             _dragging = false;
         }
 
-        // While dragged: measures the velocity. Afterwards: springs back past the ends (elastic),
+        // While dragged: measures the velocity. Afterwards: springs back past the ends,
         // else glides on and slows down (inertia). Also tells listeners about outside changes.
         protected virtual void LateUpdate()
         {
@@ -217,8 +188,8 @@ namespace UnityEngine.UI
                 for (int a = 0; a < 2; a++)
                 {
                     float p = Get(pos, a), vel = Get(_velocity, a);
-                    float off = m_MovementType == MovementType.Unrestricted ? 0 : Clamp(a, p) - p;
-                    if (m_MovementType == MovementType.Elastic && off != 0)
+                    float off = Clamp(a, p) - p;
+                    if (off != 0)
                     {
                         p += MathF.Abs(off) < 0.5f ? off : off * (1f - MathF.Exp(-dt / MathF.Max(m_Elasticity, 0.0001f)));
                         vel = 0;
@@ -228,7 +199,6 @@ namespace UnityEngine.UI
                         vel *= MathF.Pow(m_DecelerationRate, dt);
                         if (MathF.Abs(vel) < 1) vel = 0;
                         p += vel * dt;
-                        if (m_MovementType == MovementType.Clamped && Clamp(a, p) != p) { p = Clamp(a, p); vel = 0; }
                     }
                     else vel = 0;
                     pos = With(pos, a, p);
