@@ -12,20 +12,24 @@ using Xunit;
 /// <summary>Typed touches that play the levels: throws 1 s apart, started a whole number of seconds after the title tap, land clear of the blocks.</summary>
 static class Moves
 {
-    /// <summary>n throws 1 s apart, the first after `first` seconds.</summary>
-    public static string[] Throws(float first, int n)
+    /// <summary>n throws `gap` seconds apart, the first after `first` seconds.</summary>
+    public static string[] Throws(float first, int n, float gap = 1)
     {
         var l = new List<string> { "wait " + first.ToString(CultureInfo.InvariantCulture), "tap Ui_Battle" };
-        for (int i = 1; i < n; i++) l.AddRange(new[] { "wait 1", "tap Ui_Battle" });
+        for (int i = 1; i < n; i++) l.AddRange(new[] { "wait " + gap.ToString(CultureInfo.InvariantCulture), "tap Ui_Battle" });
         return l.ToArray();
     }
 
-    /// <summary>From the title, wins the first `levels` cakes of a group (hp 3, 4, 4, 5, 5).</summary>
+    /// <summary>From the title, wins the first `levels` cakes of a group, each with its hp in throws (0.7 s apart on the hp-6 cake).</summary>
     public static void WinFromTitle(int levels)
     {
-        int[] hp = { 3, 4, 4, 5, 5 };
         Play.Do("tap Ui_Title");
-        for (int i = 0; i < levels; i++) Play.Do(Throws(i == 0 ? 2f : 3.8f, hp[i]));
+        for (int i = 0; i < levels; i++)
+        {
+            Play.Do(i == 0 ? "wait 2" : "wait 3.8");
+            int hp = Game_Level.rCurLevel.rLevelData._hp;
+            Play.Do(Throws(0, hp, hp > 5 ? 0.7f : 1));
+        }
     }
 
     public static int Pips => Regex.Matches(Play.Screen, "HpPip").Count;
@@ -168,6 +172,8 @@ public class GameJobTests
         }
         Assert.True(praise);
         Assert.Equal("4", combo);
+        Play.Do("wait 0.1");
+        Assert.True(Play.Shows("Combo") && Moves.Pips == 2, Play.Screen); // seen before the cake is won
         Play.Clean();
     }
 
@@ -187,7 +193,7 @@ public class GameJobTests
         Assert.Equal(1f, Host.Find("Hud_Num_1").GetComponent<Image>().color.b, 3);
         Assert.False(Play.Shows("Hud_RewardHint"));
 
-        Play.Do(Moves.Throws(1.8f, 4));
+        Play.Do(Moves.Throws(1.8f, 6, 0.7f));
         Play.Do(Moves.Throws(3.8f, 4));
         Play.Do(Moves.Throws(3.8f, 5));
         Play.Do("wait 1.2");

@@ -149,7 +149,7 @@ public class GameJobTests2
         Play.Do("tap Btn_Back", "wait 3");
         Assert.True(mistSmall.isPlaying);
         Play.Do("tap Ui_Title", "wait 2");
-        for (int i = 0; i < 4; i++) Play.Do("tap Ui_Battle", i < 3 ? "wait 1" : "wait 1.1");
+        for (int i = 0; i < 6; i++) Play.Do("tap Ui_Battle", i < 5 ? "wait 0.7" : "wait 1.1");
         Assert.Equal("cakeNight", Game_Env.Inst.rCurPackTag);
         float mid = RenderSettings.ambientLight.r;
         Assert.True(mid > 0.36f && mid < 0.59f, "blend " + mid);

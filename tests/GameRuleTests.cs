@@ -79,7 +79,7 @@ public class GameRuleTests
         Play.Do("wait 1");
         Assert.Equal("Level_1_2", Moves.Level);
         Assert.Equal(eLevelStatus.run, Game_Level.rCurLevel.isEnd());
-        Assert.Equal(2, Moves.Pips); // hp 4 less the two stuck candles
+        Assert.Equal(4, Moves.Pips); // hp 6 less the two stuck candles
         Assert.Equal(2, Ui_Misc.Inst._currentOverLevels);
         Assert.False(Ui_Misc.Inst._isCanContinue);
         Play.Clean();

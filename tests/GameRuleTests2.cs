@@ -14,10 +14,13 @@ public class GameRuleTests2
     {
         Play.Start();
         Game_SaveLoad.sGold = 249;
+        var counter = Host.Find("Hud_GoldText").GetComponent<UnityEngine.UI.Text>();
+        Color before = counter.color;
         Play.Do("tap Btn_CandleBook", "wait 3", "tap Btn_Unlock", "wait 0.05");
         Assert.NotEqual(0f, Host.Find("Btn_Unlock").transform.localPosition.x);
-        Assert.True(Host.Find("Hud_GoldText").GetComponent<UnityEngine.UI.Text>().color.g < 0.9f); // turning red
+        Assert.True(counter.color.g < 0.9f); // turning red
         Play.Do("wait 2");
+        Assert.Equal(before, counter.color); // back to the counter's own colour
         Assert.Equal(Vector3.zero, Host.Find("Btn_Unlock").transform.localPosition);
         Assert.Equal(249, Game_SaveLoad.sGold);
         Assert.Equal("Candle_Red_sample", Game_SaveLoad.sSelectCandle);
@@ -61,6 +64,12 @@ public class GameRuleTests2
         Assert.Equal("Candle_Star_sample", Game_SaveLoad.sSelectCandle);
         Assert.True(Play.Shows("Ui_Battle") && !Play.Shows("Ui_CandleBook"));
         Assert.True(Play.Shows("Candle_Star") && !Play.Shows("Candle_Red"));
+
+        Game_SaveLoad.unlockCandle("Candle_Green_sample");
+        Game_SaveLoad.sSelectCandle = "Candle_Green_sample"; // the book opens on the third Classic candle
+        Play.Do("tap Btn_Menu", "wait 3", "tap Btn_CandleBook", "wait 3", "drag CandleScroll 200 0", "wait 2", "tap Btn_Play", "wait 3");
+        Assert.Equal("Candle_Green_sample", Game_SaveLoad.sSelectCandle); // a short drag stays on it
+        Assert.True(Play.Shows("Ui_Battle") && Play.Shows("Candle_Green"));
         Play.Clean();
     }
 

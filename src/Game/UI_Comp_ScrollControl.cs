@@ -107,7 +107,7 @@ namespace Game
 
         /// <summary>
         /// Resets the row. num -1 starts at the first item instantly. Otherwise the scrollbar
-        /// tweens to num/childCount and the root follows when the tween ends. Dragging stays locked
+        /// tweens to num/(childCount-1) and the root follows when the tween ends. Dragging stays locked
         /// until choiceTime has passed.
         /// </summary>
         public void Init(float choiceTime, int num = -1)
@@ -126,11 +126,10 @@ namespace Game
             else
             {
                 float value = num;
-                // This divides by childCount, while IEMove divides by childCount-1. With 5 items
-                // and num 2 this gives 0.4, not the 0.5 IEMove would snap to.
-                _tweener = DOTween.To(() => _scrollRect.horizontalScrollbar.value, r => _scrollRect.horizontalScrollbar.value = r, value / _candleObjRoot.transform.childCount, 0.04f).OnComplete(() =>
+                // Divides by childCount-1, as IEMove does, so the row opens where a snap to num ends.
+                _tweener = DOTween.To(() => _scrollRect.horizontalScrollbar.value, r => _scrollRect.horizontalScrollbar.value = r, value / (_candleObjRoot.transform.childCount - 1), 0.04f).OnComplete(() =>
                 {
-                    _candleObjRoot.transform.localPosition = new Vector3(-_scrollRect.horizontalScrollbar.value * _candleObjRoot.transform.childCount * _candleRootMoveDis, _candleObjRoot.transform.localPosition.y, _candleObjRoot.transform.localPosition.z);
+                    _candleObjRoot.transform.localPosition = new Vector3(-_scrollRect.horizontalScrollbar.value * (_candleObjRoot.transform.childCount - 1) * _candleRootMoveDis, _candleObjRoot.transform.localPosition.y, _candleObjRoot.transform.localPosition.z);
                 });
             }
             // Content is one viewport wide per item, so one viewport of scrolling moves one item.
