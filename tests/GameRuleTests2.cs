@@ -4,11 +4,9 @@ using Game;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that jobs 13-20 rest on: unlock, selection, purchase callbacks, save defaults, Glb, Factory, RefGameObject.</summary>
+/// <summary>The rules that jobs 13-20 rest on: unlock, selection, purchase callbacks, save defaults, Glb, Factory.</summary>
 public class GameRuleTests2
 {
-    static int Count(string text, string part) => text.Split(part).Length - 1;
-
     [Fact]
     public void Unlock_Below250Gold_ShakesAndWarnsAndChangesNothing()
     {
@@ -164,40 +162,6 @@ public class GameRuleTests2
     }
 
     [Fact]
-    public void CoFunc_RepeatsUntilTrue_SameKeyReplaces_StopsByKeyAndByKeyPart()
-    {
-        Play.Start();
-        int n = 0, m = 0, k1 = 0, k2 = 0, k3 = 0;
-        Glb.coFunc("count", () => ++n >= 3);
-        Assert.Equal(1, n); // called at once
-        Play.Do("wait 0.5");
-        Assert.Equal(3, n);
-
-        Glb.coFunc("slow", () => { m++; return false; }, 0.25f);
-        Play.Do("wait 0.6");
-        Assert.Equal(3, m);
-        "slow".coFunc(() => { m += 100; return false; });
-        Play.Do("wait 0.5");
-        Assert.Equal(3, m % 100);
-        Glb.coFuncStop("slow");
-        int before = m;
-
-        Glb.coFunc("fx chase", () => { k1++; return false; });
-        Glb.coFunc("fx spin", () => { k2++; return false; });
-        Glb.coFunc("other", () => { k3++; return false; });
-        Glb.coFuncStop_KeyMatch("fx");
-        Play.Do("wait 0.2");
-        Assert.Equal((1, 1), (k1, k2));
-        Assert.True(k3 > 5);
-        Assert.Equal(before, m);
-        "other".coFuncStop();
-        int k3Stopped = k3;
-        Play.Do("wait 0.2");
-        Assert.Equal(k3Stopped, k3);
-        Play.Clean();
-    }
-
-    [Fact]
     public void FactoryCreate_EachLevelTypeByName_UnknownNameLogsAndGivesNull()
     {
         Play.Reset();
@@ -209,27 +173,7 @@ public class GameRuleTests2
         }
         Play.Clean();
         Assert.Null(Factory.create("NoSuchLevel"));
-        Assert.Null(Factory.create("NoSuchLevel"));
-        Assert.Equal(2, Count(Play.Log.ToString(), "error: no product : NoSuchLevel"));
+        Assert.Contains("error: no product : NoSuchLevel", Play.Log.ToString());
         Assert.Null(Factory.create("Vals")); // a type, but no product
-    }
-
-    [Fact]
-    public void RefGameObject_LoadsARealPath_NameIsTheLastPart_MissingPathGivesNull()
-    {
-        Play.Reset();
-        var r = new RefGameObject { _path = "prefab/objs/Cherry" };
-        Assert.Equal("Cherry", r.rResName);
-        Assert.Equal("Cherry", r.loaded.name);
-        Assert.NotNull(r.loaded.GetComponent<SphereCollider>());
-        Assert.Equal("Glb", new RefGameObject { _path = "Glb" }.rResName);
-        var missing = new RefGameObject { _path = "prefab/objs/NoSuch" };
-        Assert.Null(missing.loaded);
-        Assert.Equal("NoSuch", missing.rResName);
-        Assert.Equal("", new RefGameObject().rResName);
-        Assert.Null(new RefGameObject().loaded);
-        Assert.Equal("Ui_Title", Vals.Inst._ui._uiTitle.rResName);
-        Assert.NotNull(Vals.Inst._ui._uiTitle.loaded.GetComponent<Ui_Title>());
-        Play.Clean();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -11,17 +10,9 @@ namespace CommonCode
 	/// </summary>
 	public static class Factory
 	{
-		private static Dictionary<string, MethodInfo> _creators = new Dictionary<string, MethodInfo>( 16 );
-
 		public static IProduct create( string name, params object[] data )
 		{
-			MethodInfo creator;
-			if( _creators.TryGetValue( name, out creator ) == false )
-			{
-				creator = findCreator( name );
-				_creators[name] = creator;
-			}
-
+			MethodInfo creator = findCreator( name );
 			if( creator == null )
 			{
 				Debug.LogError( "no product : " + name );
@@ -38,26 +29,11 @@ namespace CommonCode
 		{
 			foreach( Assembly assembly in AppDomain.CurrentDomain.GetAssemblies() )
 			{
-				Type[] types;
-				try
+				foreach( Type type in assembly.GetTypes() )
 				{
-					types = assembly.GetTypes();
-				}
-				catch( ReflectionTypeLoadException e )
-				{
-					types = e.Types;
-				}
-
-				foreach( Type type in types )
-				{
-					if( type == null || type.Name != name || typeof(IProduct).IsAssignableFrom( type ) == false )
+					if( type.Name == name && typeof(IProduct).IsAssignableFrom( type ) )
 					{
-						continue;
-					}
-					MethodInfo creator = type.GetMethod( "create", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly );
-					if( creator != null )
-					{
-						return creator;
+						return type.GetMethod( "create", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly );
 					}
 				}
 			}

@@ -5,8 +5,8 @@ namespace CommonCode
 	/// <summary>
 	/// Base of the curve tweens (TweenRot, TweenScale): after _delay it runs for _duration seconds
 	/// of scaled time, and onUpdate reads curvePercent, the curve's value at the elapsed fraction.
-	/// It plays once from the start when _playOnStart is set, loops with _loop, and replay runs it
-	/// again from the beginning.
+	/// It plays once from the start when _playOnStart is set, and replay runs it again from the
+	/// beginning.
 	/// </summary>
 	public abstract class Tween : MonoBehaviour
 	{
@@ -18,9 +18,6 @@ namespace CommonCode
 
 		[SerializeField]
 		protected AnimationCurve _curve = new AnimationCurve( new Keyframe(0f, 0f), new Keyframe(1f, 1f) );
-
-		[SerializeField]
-		protected bool _loop;
 
 		[SerializeField]
 		protected bool _playOnStart = true;
@@ -65,15 +62,8 @@ namespace CommonCode
 
 			if( _time >= _duration )
 			{
-				if( _loop && _duration > 0f )
-				{
-					_time %= _duration;
-				}
-				else
-				{
-					_time = _duration;
-					_isPlaying = false;
-				}
+				_time = _duration;
+				_isPlaying = false;
 			}
 			onUpdate();
 		}

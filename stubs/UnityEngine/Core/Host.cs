@@ -11,10 +11,9 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static event Action Updating;
         public static event Action Resetting;
-        static string DefaultResourcesRoot => Path.Combine(AppContext.BaseDirectory, "Resources");
-        internal static string ResourcesRoot = DefaultResourcesRoot;
+        internal static readonly string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static void Reset(string persistentDataPath = null, string resourcesRoot = null)
+        public static void Reset(string persistentDataPath = null)
         {
             SafeCall(() => Resetting?.Invoke());
             Engine.Reset();
@@ -24,7 +23,6 @@ namespace UnityEngine
             Application.ResetLog();
             RenderSettings.Reset();
             Application.persistentDataPath = persistentDataPath ?? Application.DefaultPersistentDataPath;
-            ResourcesRoot = resourcesRoot ?? DefaultResourcesRoot;
             PlayerPrefs.Load();
         }
 
