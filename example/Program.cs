@@ -1,6 +1,7 @@
 // The host's part: makes the start scene's one object, runs the player loop, and feeds it the
 // commands typed on standard input (see README.md).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
@@ -37,14 +38,33 @@ public static class Program
             case "wait": Host.Run(float.Parse(w[1], inv)); break;
             case "tap": Host.Tap(w[1]); break;
             case "drag": Host.Drag(w[1], float.Parse(w[2], inv), float.Parse(w[3], inv)); break;
-            case "screen":
-                Console.WriteLine(Host.Screen());
-                if (Game.Ui_Misc.Inst != null)
-                    Console.WriteLine("gold {0} | level {1} | best {2}", Game.Game_SaveLoad.sGold,
-                        Game.Ui_Misc.Inst._currentOverLevels, Game.Game_SaveLoad.sHighLevel);
-                break;
+            case "screen": Console.WriteLine(Screen()); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
+    }
+
+    /// <summary>
+    /// The canvases; in the game also the gold, level and best figures, the camera's effects that
+    /// are on, and what the sound and the scene light are doing.
+    /// </summary>
+    public static string Screen()
+    {
+        string screen = Host.Screen();
+        if (Game.Ui_Misc.Inst == null) return screen;
+        var fx = new List<string>();
+        foreach (Transform c in Camera.main.transform)
+        {
+            var particles = c.GetComponent<ParticleSystem>();
+            if (particles != null ? particles.isPlaying : c.gameObject.activeInHierarchy) fx.Add(c.name);
+        }
+        AudioSource music = CommonCode.SndMgr.Inst.GetComponents<AudioSource>()[0];
+        return screen + string.Format("\ngold {0} | level {1} | best {2}\ncamera fx: {3}\nmusic {4} {5} | sound {6} | music {7} | low-pass {8} | light {9} | skybox {10}",
+            Game.Game_SaveLoad.sGold, Game.Ui_Misc.Inst._currentOverLevels, Game.Game_SaveLoad.sHighLevel,
+            fx.Count > 0 ? string.Join(" ", fx) : "none",
+            music.clip != null ? music.clip.name : "none", music.isPlaying ? "playing" : "stopped",
+            CommonCode.SndMgr.Inst.SndMute ? "muted" : "on", CommonCode.SndMgr.Inst.BgmMute ? "muted" : "on",
+            CommonCode.SndMgr.Inst.GetComponentInChildren<AudioLowPassFilter>(true).enabled ? "on" : "off",
+            Game.Game_Env.Inst.rCurPackTag, RenderSettings.skybox != null ? RenderSettings.skybox.name : "none");
     }
 
     /// <summary>The SDK test panel's scene: a canvas with TestSDK, its two texts and a button.</summary>

@@ -128,6 +128,7 @@ public class GameJobTests2
 
         Play.Do("wait 2", "tap Ui_Battle", "wait 0.1", "tap Ui_Battle", "wait 3");
         Assert.True(Play.Shows("Ui_HighScore") && Filter && !Sources[0].isPlaying);
+        Assert.Contains("music none stopped | sound muted | music on | low-pass on", Program.Screen());
         Play.Do("tap Btn_Continue", "wait 2", "tap Btn_Restart", "wait 2");
         Assert.True(!Filter && Sources[0].isPlaying && Sources[0].clip.name == "bgm_main");
         Play.Clean();
@@ -161,11 +162,12 @@ public class GameJobTests2
         Play.Do("wait 1");
         Assert.False(Play.Shows("Spine_Laud"));
         Play.Do("tap Ui_Battle", "wait 0.1", "tap Ui_Battle", "wait 0.3");
-        Assert.True(Play.Shows("Spine_LoseHint"));
+        Assert.Contains("Fx_SpdLineFail Spine_LoseHint", Program.Screen());
         Play.Do("wait 1");
         Assert.False(Play.Shows("Spine_LoseHint"));
         Play.Do("wait 2");
-        Assert.Equal("Skybox_Night", RenderSettings.skybox.name);
+        Assert.Contains("camera fx: Fx_AwardExplode Fx_Mist Fx_MistSmall\n", Program.Screen()); // the one-shot has ended
+        Assert.Contains("light highscore | skybox Skybox_Night", Program.Screen());
         Play.Clean();
     }
 

@@ -9,20 +9,32 @@ namespace UnityEngine
     {
         const double Life = 0.5;
         public bool playOnAwake = true;
+        // A system that doesn't loop stops emitting once it has played for duration seconds.
+        public bool loop = true;
+        public float duration = 5f;
         [NonSerialized] bool _emitting;
-        [NonSerialized] double _stoppedAt = double.NegativeInfinity;
+        [NonSerialized] double _playedAt, _stoppedAt = double.NegativeInfinity;
 
-        void OnEnable() { if (playOnAwake) _emitting = true; }
+        void OnEnable() { if (playOnAwake) Emit(); }
         void OnDisable() { _emitting = false; _stoppedAt = double.NegativeInfinity; }
 
-        public void Play(bool withChildren = true) { foreach (var p in Systems(withChildren)) p._emitting = true; }
+        void Emit() { _emitting = true; _playedAt = Time._time; }
+        void Expire() { if (_emitting && !loop && Time._time - _playedAt >= duration) { _emitting = false; _stoppedAt = _playedAt + duration; } }
+
+        public void Play(bool withChildren = true)
+        {
+            foreach (var p in Systems(withChildren)) { p.Expire(); if (!p._emitting) p.Emit(); }
+        }
         public void Stop(bool withChildren = true)
         {
             foreach (var p in Systems(withChildren))
+            {
+                p.Expire();
                 if (p._emitting) { p._emitting = false; p._stoppedAt = Time._time; }
+            }
         }
         public bool isPlaying => particleCount > 0;
-        public int particleCount => !_go.activeInHierarchy ? 0 : _emitting || Time._time - _stoppedAt < Life ? 10 : 0;
+        public int particleCount { get { Expire(); return !_go.activeInHierarchy ? 0 : _emitting || Time._time - _stoppedAt < Life ? 10 : 0; } }
         ParticleSystem[] Systems(bool children) => children ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
     }
 
