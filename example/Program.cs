@@ -57,13 +57,14 @@ public static class Program
             var particles = c.GetComponent<ParticleSystem>();
             if (particles != null ? particles.isPlaying : c.gameObject.activeInHierarchy) fx.Add(c.name);
         }
-        AudioSource music = CommonCode.SndMgr.Inst.GetComponents<AudioSource>()[0];
+        var snd = CommonCode.SndMgr.Inst;
+        AudioSource music = snd.GetComponents<AudioSource>()[0];
         return screen + string.Format("\ngold {0} | level {1} | best {2}\ncamera fx: {3}\nmusic {4} {5} | sound {6} | music {7} | low-pass {8} | light {9} | skybox {10}",
             Game.Game_SaveLoad.sGold, Game.Ui_Misc.Inst._currentOverLevels, Game.Game_SaveLoad.sHighLevel,
             fx.Count > 0 ? string.Join(" ", fx) : "none",
             music.clip != null ? music.clip.name : "none", music.isPlaying ? "playing" : "stopped",
-            CommonCode.SndMgr.Inst.SndMute ? "muted" : "on", CommonCode.SndMgr.Inst.BgmMute ? "muted" : "on",
-            CommonCode.SndMgr.Inst.GetComponentInChildren<AudioLowPassFilter>(true).enabled ? "on" : "off",
+            snd.SndMute ? "muted" : "on", snd.BgmMute ? "muted" : "on",
+            snd.GetComponentInChildren<AudioLowPassFilter>(true).enabled ? "on" : "off",
             Game.Game_Env.Inst.rCurPackTag, RenderSettings.skybox != null ? RenderSettings.skybox.name : "none");
     }
 

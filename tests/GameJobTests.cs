@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Typed touches that play the levels: throws 1 s apart, started a whole number of seconds after the title tap, land clear of the blocks.</summary>
+/// <summary>Typed touches that play the levels: throws 1 s apart (0.7 s on the hp-6 cake), started a whole number of seconds after the title tap, land clear of the blocks.</summary>
 static class Moves
 {
     /// <summary>n throws `gap` seconds apart, the first after `first` seconds.</summary>
