@@ -20,11 +20,11 @@ public class TestSDK : MonoBehaviour
     }
 
     public void onButtonClick() {
-        // Empty entry: no native call is made and index advances, but the method label is left
-        // unchanged.
+        // Empty entry: no native call is made; index advances and the label names the next method.
         if (methodNames[index % methodNames.Length] == string.Empty) {
             receive.text = "清空";
             index++;
+            method.text = methodNames[index % methodNames.Length];
             return;
         }
         // Entries 0–3 are called expecting a bool reply, which is discarded; later entries expect

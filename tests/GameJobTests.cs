@@ -167,7 +167,8 @@ public class GameJobTests
         for (int i = 0; i < 20 && combo == null; i++)
         {
             Play.Do("wait 0.0167");
-            praise |= Play.Shows("Spine_Laud");
+            var laud = Host.Find("Spine_Laud");
+            praise |= laud != null && Host.Find("Part").GetComponentsInChildren<Game_ObjFly>().Any(f => (f.rTrans.position - laud.transform.position).magnitude < 0.5f);
             if (Play.Shows("Combo")) combo = Host.Find("Txt_ComboNum").GetComponent<Text>().text;
         }
         Assert.True(praise);

@@ -179,6 +179,9 @@ public class GameJobTests2
         Assert.Contains("Console_Log \"\"", Play.Screen); // off: logs not shown
         Factory.create("NoSuchLevel");
         Assert.Contains("Console_Error \"no product : NoSuchLevel", Play.Screen);
+        var worker = new System.Threading.Thread(() => Debug.LogError("worker")); // off the main thread: left alone
+        worker.Start(); worker.Join();
+        Assert.Contains("Console_Error \"no product : NoSuchLevel", Play.Screen);
 
         var con = Host.Find("DebugConsole").GetComponent<DebugConsole>();
         typeof(DebugConsole).GetField("_isOn", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(con, true);

@@ -155,8 +155,10 @@ namespace CommonCode
 						adjacentNode._totalCost = totalCost;
 						adjacentNode._parent = curNode;
 						insertNode(open, adjacentNode);
-						// Returns as soon as the goal is queued, not when it is expanded, so a
-						// cheaper route found later is never considered.
+						// Returns as soon as the goal is queued. A step costs its Manhattan length
+						// plus the node's cost, so the goal's cost through a parent is that parent's
+						// total plus the goal's own cost; parents are expanded in order of total, so
+						// the first one to reach the goal gives the cheapest route.
 						if (adjacentNode == targetNode)
 						{
 							var foundPath = new LinkedList<Ai_Node>();

@@ -49,8 +49,9 @@ namespace CommonCode
 		private void Awake()
 		{
 			DontDestroyOnLoad(gameObject);
-			// Fires from any thread and catches errors and exceptions from the whole app.
-			Application.logMessageReceivedThreaded += onLog;
+			// Fires on the main thread only, since the handler sets UI text and may create the
+			// console; catches errors and exceptions from the whole app.
+			Application.logMessageReceived += onLog;
 		}
 
 		private void onLog(string condition, string stackTrace, LogType type)

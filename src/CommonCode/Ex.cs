@@ -199,7 +199,7 @@ namespace CommonCode
 			switch( data.Length )
 			{
 			default:
-				return string.Format( str, data[0] );
+				return string.Format( str, Array.ConvertAll( data, val => (object)val ) );
 			case 2:
 				return string.Format( str, data[0], data[1] );
 			case 3:

@@ -37,9 +37,9 @@ namespace CommonCode
         {
             if (_isRelative)
             {
-                // Relative mode adds the tween offset to the starting scale, so _from of zero
+                // Relative mode multiplies the starting scale by the tween value, so _from of one
                 // means "start from the original scale".
-                Vector3 val = _oriScale + _from + _dis * curvePercent;
+                Vector3 val = Vector3.Scale(_oriScale, _from + _dis * curvePercent);
                 _trans.localScale = val;
             }
 

@@ -169,7 +169,7 @@ namespace Game {
                 if (_laud.gameObject.activeSelf == false || chaseTrans == null) { return true; }
                 // Converts the target's world position into camera-local space, because _laud is
                 // positioned in local coordinates under the camera.
-                var pos = camTrans.worldToLocalMatrix * chaseTrans.position;
+                var pos = camTrans.worldToLocalMatrix.MultiplyPoint3x4(chaseTrans.position);
                 _laud.transform.localPosition = pos;
                 return false;
             }, -1f);

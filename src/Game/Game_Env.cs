@@ -121,6 +121,9 @@ namespace Game {
             if (_bgLightTween != null) {
                 _bgLightTween.Kill(false);
             }
+            if (_tween != null) {
+                _tween.Kill(false);
+            }
         }
 
         public void changeSkyBox(string tag) {

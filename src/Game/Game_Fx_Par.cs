@@ -24,8 +24,8 @@ namespace Game {
 
         public override void setDir(Vector3 dir) {
             if (_left != null && _right != null) {
-                // dir is converted with the full matrix, so the camera's translation is included
-                // too; positive local x selects the right variant.
+                // dir is a direction, so the camera's translation is left out (w is 0); positive
+                // local x selects the right variant.
                 var localPos = (Camera.main.transform.worldToLocalMatrix * dir);
                 if (localPos.x > 0f) {
                     _right.gameObject.to(true);
@@ -41,8 +41,8 @@ namespace Game {
 
         public override void end() {
             // Coroutines can't start on an inactive object, for example one still inside its
-            // _delay.
-            if (gameObject.activeInHierarchy == false) { return; }
+            // _delay; it has no live particles yet, so it ends at once.
+            if (gameObject.activeInHierarchy == false) { base.end(); return; }
             if (_destroyWithSubObj == false) {
                 detachChildren();
             }

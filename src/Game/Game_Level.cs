@@ -49,11 +49,10 @@ namespace Game{
             _currentLevelData = curLevelData;
             _nextLevelData = nextLevelData;
             isLoad = true;
-            // A cake preloaded two steps ahead during the last win overrides the freshly looked-up
-            // next data. This keeps _nextLevelData matched to the cake that was actually moved
-            // into the next slot.
+            // Both cakes are built afresh below from the looked-up data, so a cake preloaded two
+            // steps ahead during the last win is dropped and _nextLevelData stays matched to the
+            // cake in the next slot.
             if (_nextTwoLevelData != null){
-                _nextLevelData = _nextTwoLevelData;
                 _nextTwoLevelData = null;
             }
 
@@ -533,8 +532,6 @@ namespace Game{
         static IEnumerator coLevelEnd(){
             _stayRandAward = true;
             _stayGetAward = true;
-            // loadObjsAndScene below rebuilds both cakes, so the data preloaded at the last win goes.
-            _nextTwoLevelData = null;
             Transform cakeTrans = _curLevelObj.transform;
             Vector3 cakeCenterPos = cakeTrans.position;
 

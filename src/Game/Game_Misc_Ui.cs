@@ -298,13 +298,14 @@ namespace Game {
     }
 
     /// <summary>
-    /// Adds the given number of cleared levels and raises the saved best when it is passed. Here
-    /// _isGetHighLevel is not set, because the record is already updated before ShowLevel compares
-    /// against it.
+    /// Adds the given number of cleared levels and raises the saved best when it is passed. The
+    /// record is updated here, before ShowLevel compares against it, so _isGetHighLevel is set
+    /// here too.
     /// </summary>
     public void refreshLevel(int _current) {
       _currentOverLevels += _current; 
       if (_currentOverLevels > Game_SaveLoad.sHighLevel) {
+        _isGetHighLevel = true;
         Game_SaveLoad.sHighLevel = _currentOverLevels; 
       }
 
@@ -327,7 +328,7 @@ namespace Game {
         _currentLevelText.text = _currentOverLevels.ToString();
       }
 
-      // Only a new best reached without going through refreshLevel sets _isGetHighLevel.
+      // A new best reached without going through refreshLevel sets _isGetHighLevel here.
       if (_currentOverLevels > Game_SaveLoad.sHighLevel) {
         _isGetHighLevel = true;
         Game_SaveLoad.sHighLevel = _currentOverLevels;

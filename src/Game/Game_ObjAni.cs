@@ -89,6 +89,7 @@ namespace Game
 			_angles = _trans.localEulerAngles;
 			while (true)
 			{
+				int cycleFrame = Time.frameCount;
 				for (int i = 0; i < _frames.Length; i++)
 				{
 					Data_Level_ObjTransFrame curFrame = _frames[i];
@@ -125,6 +126,12 @@ namespace Game
 						yield return new WaitForSeconds(curFrame._delay);
 					}
 				}
+				// A cycle that never waited (no frames, or only zero durations and delays) waits a
+				// frame here, so it can't spin without yielding.
+				if (cycleFrame == Time.frameCount)
+				{
+					yield return null;
+				}
 			}
 		}
 
@@ -132,6 +139,7 @@ namespace Game
 		{
 			while (true)
 			{
+				int cycleFrame = Time.frameCount;
 				for (int i = 0; i < _offsetFrames.Length; i++)
 				{
 					Data_Level_ObjOffsetFrame curFrame = _offsetFrames[i];
@@ -162,6 +170,12 @@ namespace Game
 					{
 						yield return new WaitForSeconds(curFrame._delay);
 					}
+				}
+				// A cycle that never waited (no frames, or only zero durations and delays) waits a
+				// frame here, so it can't spin without yielding.
+				if (cycleFrame == Time.frameCount)
+				{
+					yield return null;
 				}
 			}
 		}

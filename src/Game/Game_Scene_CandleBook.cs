@@ -26,8 +26,8 @@ namespace Game
 
 		public override void enterCam(float duration = 2f, System.Action onEnter = null, Transform[] newCamPos = null)
 		{
-			// Always uses a 0.2 s entry and drops the callback and the custom path given.
-			base.enterCam(0.2f, null,null);
+			// Always uses a 0.2 s entry and drops the custom path given.
+			base.enterCam(0.2f, onEnter,null);
 			// Creates the candle book UI on every entry.
 			Glb.glbInst(Vals.Inst._ui._uiCandleBook.loaded);
 		}

@@ -22,17 +22,15 @@ namespace Game
         {
             if (!_isLoaded)
             {
-                if (uiLoading != null) uiLoading.onMsg("msgProgress", .0f);
+                // Set before the load so a second init started meanwhile does not instantiate
+                // another copy.
+                _isLoaded = true;
+                if (uiLoading != null) uiLoading.onMsg("msgProgress", from);
                 ResourceRequest request = Resources.LoadAsync<Preload>("Preload");
                 yield return request;
 
                 Preload p = Instantiate(request.asset as Preload);
                 DontDestroyOnLoad(p.gameObject);
-
-                // Set before coLoad runs so a second init started meanwhile does not instantiate
-                // another copy.
-                _isLoaded = true;
-
 
                 yield return p.coLoad(uiLoading, from, to);
             }

@@ -115,6 +115,7 @@ namespace Game
             StopAllAni();
 
             _isCanMove = false;
+            _isCanDrag = false;
 
             _viewPort.localPosition = Vector2.zero;
 
@@ -280,8 +281,8 @@ namespace Game
             float moveTime = Mathf.Abs(value - _scrollbar.value * (_candleObjRoot.transform.childCount - 1));
             _tweenerTime = moveTime;
             
-            // For one item this divides by zero; num is then 0, so the target is NaN.
-            value = value / (_candleObjRoot.transform.childCount - 1);
+            // One item has nowhere to go, so the target is 0 rather than 0/0.
+            value = _candleObjRoot.transform.childCount != 1 ? value / (_candleObjRoot.transform.childCount - 1) : 0f;
 
             _tweenerValue = DOTween.To(() => _scrollbar.value, r => _scrollbar.value = r, value, _tweenerTime);
 
@@ -393,11 +394,13 @@ namespace Game
             }
             if(num2 == parent.transform.childCount)
             {
-                num2--;
+                // Past the last index the neighbour is taken on the other side, so the last item
+                // is still updated.
+                num2 = num1 - 1;
             }
             for (int i = 0; i < parent.transform.childCount; i++)
             {
-                // When num2 equals num1 nothing is updated; this happens only after both are
+                // When num2 equals num1 nothing is updated; this happens only after num1 is
                 // clamped at the last index.
                 if (num2 != num1)
                 {

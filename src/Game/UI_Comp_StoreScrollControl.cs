@@ -162,11 +162,11 @@ namespace Game
                 this._tweener = DOTween.To(() => _scrollRect.horizontalScrollbar.value, (r) =>
                 {
                     _scrollRect.horizontalScrollbar.value = r;
-                }, numc / _storeObjRoot.transform.childCount, 0.04f).OnComplete(() =>
+                }, numc / (_storeObjRoot.transform.childCount - 1), 0.04f).OnComplete(() =>
                 {
-                    // Puts the root where the scroll ends up. For example, value 0.5 with 4 items
-                    // and a distance of 300 gives an x of -600.
-                    _storeObjRoot.transform.localPosition = new Vector3(-_scrollRect.horizontalScrollbar.value * _storeObjRoot.transform.childCount * _candleRootMoveDis, _storeObjRoot.transform.localPosition.y, _storeObjRoot.transform.localPosition.z);
+                    // Puts the root where the scroll ends up, as a snap to num does. For example,
+                    // value 0.5 with 5 items and a distance of 300 gives an x of -600.
+                    _storeObjRoot.transform.localPosition = new Vector3(-_scrollRect.horizontalScrollbar.value * (_storeObjRoot.transform.childCount - 1) * _candleRootMoveDis, _storeObjRoot.transform.localPosition.y, _storeObjRoot.transform.localPosition.z);
                 });
             }
 
@@ -403,7 +403,7 @@ namespace Game
                 _tweener_TopLow = DOTween.To(() => ui_Comp_GoodBtns[1]._topRect.transform.localPosition, (r) =>
                 {
                     ui_Comp_GoodBtns[1]._topRect.transform.localPosition = r;
-                }, new Vector3(ui_Comp_GoodBtns[1]._topRect.transform.localPosition.x, ui_Comp_GoodBtns[1]._topRect.transform.localPosition.y, ui_Comp_GoodBtns[1]._topRect.transform.localPosition.z), this._tweenerTime);
+                }, new Vector3(ui_Comp_GoodBtns[1]._topRect.transform.localPosition.x, 0, ui_Comp_GoodBtns[1]._topRect.transform.localPosition.z), this._tweenerTime);
 
                 _tweener_Back = DOTween.To(() => _storeObjRoot.transform.GetChild(1).transform.localPosition, (r) =>
                 {

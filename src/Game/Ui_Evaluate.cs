@@ -42,8 +42,8 @@ namespace Game{
 			if (_moveYAni != null) {
 				_moveYAni.Kill ();
 			}
-			if (_moveZAni != null) {
-				_moveZAni.Kill ();
+			if (_moveRotAni != null) {
+				_moveRotAni.Kill ();
 			}
 
 			// The mask blocks further presses while the exit animation plays.
@@ -80,8 +80,8 @@ namespace Game{
 			if (_moveYAni != null) {
 				_moveYAni.Kill ();
 			}
-			if (_moveZAni != null) {
-				_moveZAni.Kill ();
+			if (_moveRotAni != null) {
+				_moveRotAni.Kill ();
 			}
 			// Same exit as ui_btnBad but sEvaluste stays unset, so the prompt can appear again.
 			Ui_GlbMask.to (true);

@@ -53,8 +53,10 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceivedThreaded;
-        internal static void ResetLog() => logMessageReceivedThreaded = null;
+        // Raised only for logs made on the main thread (the one that reset the host), as in Unity.
+        public static event LogCallback logMessageReceived;
+        static int _mainThread;
+        internal static void ResetLog() { logMessageReceived = null; _mainThread = Environment.CurrentManagedThreadId; }
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
         public static bool isEditor => false;
@@ -65,8 +67,8 @@ namespace UnityEngine
 
         internal static void Raise(string condition, string stack, LogType type)
         {
-            if (logMessageReceivedThreaded == null) return;
-            foreach (LogCallback d in logMessageReceivedThreaded.GetInvocationList())
+            if (logMessageReceived == null || Environment.CurrentManagedThreadId != _mainThread) return;
+            foreach (LogCallback d in logMessageReceived.GetInvocationList())
                 try { d(condition, stack, type); } catch { }
         }
     }
