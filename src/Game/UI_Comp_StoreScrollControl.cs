@@ -502,15 +502,17 @@ namespace Game
                 num--;
             }
 
+            // Past the last item the neighbour is taken on the other side, so the last item is
+            // still updated.
             if (numc == parent.transform.childCount)
             {
-                numc--;
+                numc = num - 1;
             }
 
             for (int i = 0; i < parent.transform.childCount; i++)
             {
-                // At the last item, the neighbour is clamped onto num. In that case no child is
-                // updated on this call.
+                // When num itself was clamped back onto the last item, the neighbour can equal
+                // it. In that case no child is updated on this call.
                 if (numc != num)
                 {
                     if (i == num)
