@@ -4,8 +4,8 @@ using Game;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One short test a job (13-20), played from the start with typed touches.</summary>
-public class GameJobTests2
+/// <summary>One short test a job, played from the start with typed touches: the candle book, the store, the save, sound, light and effects, the debug console and the SDK panel.</summary>
+public partial class GameJobTests
 {
     static float Scale(string name) => Host.Find(name).transform.localScale.x;
 

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The rules the game's jobs rest on: level indexes, win/lose/continue, gold, gift cooldown.</summary>
-public class GameRuleTests
+public partial class GameRuleTests
 {
     [Fact]
     public void Vals_EndlessIndexes_AtTheGroupEdges_AndTheLevelCap()

@@ -4,8 +4,8 @@ using Game;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that jobs 13-20 rest on: unlock, selection, purchase callbacks, save defaults, Glb, Factory.</summary>
-public class GameRuleTests2
+/// <summary>The rules the candle book, the store and the save rest on: unlock, selection, purchase callbacks, save defaults, Glb, Factory.</summary>
+public partial class GameRuleTests
 {
     [Fact]
     public void Unlock_Below250Gold_ShakesAndWarnsAndChangesNothing()

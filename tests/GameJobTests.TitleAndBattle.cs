@@ -37,8 +37,8 @@ static class Moves
     public static int[] Zones => Regex.Matches(Play.Log.ToString(), @"log: x(\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 }
 
-/// <summary>One short test a job of the game, played from the start with typed touches.</summary>
-public class GameJobTests
+/// <summary>One short test a job of the game, played from the start with typed touches: the start, the title and the battle.</summary>
+public partial class GameJobTests
 {
     [Fact]
     public void Start_FreshSaveGetsFirstCandleGoldAndTitle_SecondStartKeepsSave()
