@@ -46,7 +46,7 @@ public class Main : MonoBehaviour
 
             Game_SaveLoad.sSelectCandle = defaultCandle;
             Game_SaveLoad.unlockCandle(defaultCandle);
-            Game_SaveLoad.sEvaluste = false;
+            Game_SaveLoad.sEvaluate = false;
             Game_SaveLoad.sGold = Config_Dalvetor.Inst._startGoldNum;
 
             Game_SaveLoad.sHighScore = 0;
@@ -106,7 +106,7 @@ public class Main : MonoBehaviour
     IEnumerator coPreload()
     {
         // The prompt is shown once enough launches have passed and the player has not yet rated.
-        if (!Game_SaveLoad.sEvaluste && Game_SaveLoad.sEnterGame >= Vals.Inst._game._evaluateShowNum)
+        if (!Game_SaveLoad.sEvaluate && Game_SaveLoad.sEnterGame >= Vals.Inst._game._evaluateShowNum)
         {
             Game_SaveLoad.sEnterGame = 0;
 
@@ -120,7 +120,7 @@ public class Main : MonoBehaviour
         yield return Preload.init(null);
 
 
-        _uiPreloading.safeDestory();
+        _uiPreloading.safeDestroy();
 
 
         Glb.glbInst(Vals.Inst._sceneBattle.loaded).GetComponent<Game_Scene>().enterCam(1.0f);

@@ -69,7 +69,7 @@ public partial class GameJobTests
         Assert.True(Play.Shows("Ui_Evaluate") && !Play.Shows("Ui_Title"));
         Play.Do("tap Btn_Good", "wait 3");
         Assert.Contains("open url: " + Config_Dalvetor.APPURL, Play.Log.ToString());
-        Assert.True(Game_SaveLoad.sEvaluste);
+        Assert.True(Game_SaveLoad.sEvaluate);
         Assert.True(Play.Shows("Ui_Title") && !Play.Shows("Ui_Evaluate"));
         Play.Clean();
     }

@@ -121,7 +121,7 @@ public partial class GameRuleTests
         Play.Start();
         Assert.True(Game_SaveLoad.hasCandle("Candle_Red_sample"));
         foreach (var n in new[] { "Blue", "Green", "Star", "Heart" }) Assert.False(Game_SaveLoad.hasCandle($"Candle_{n}_sample"));
-        Assert.False(Game_SaveLoad.sEvaluste);
+        Assert.False(Game_SaveLoad.sEvaluate);
         Assert.Equal((0, 0, 0, 0), (Game_SaveLoad.sHighScore, Game_SaveLoad.sHighLevel, Game_SaveLoad.sClearLevel, Game_SaveLoad.sStayLevelIndexEndless));
         Assert.True(Game_SaveLoad.sIsShowAd && PlayerPrefs.HasKey("sIsShowAd"));
         Assert.True(Game_SaveLoad.sGameBgm && Game_SaveLoad.sGameSound && !Game_SaveLoad.sShareReward);

@@ -147,7 +147,7 @@ public partial class GameRuleTests
         Play.Do("wait 30", "tap Btn_Gift", "wait 1.5");
         Assert.Equal(180, Game_SaveLoad.sGold);
 
-        Game_SaveLoad.sEvaluste = true; // no rating prompt on the third launch
+        Game_SaveLoad.sEvaluate = true; // no rating prompt on the third launch
         Game_SaveLoad.sGiftTime = (Ui_Title.DateTimeToLong(DateTime.Now) - 1).ToString();
         Play.Start(keepSave: true);
         Assert.False(Play.Shows("Txt_GiftCd"));
@@ -163,14 +163,14 @@ public partial class GameRuleTests
         Game_SaveLoad.sEnterGame = 2;
         Play.Start(keepSave: true);
         Play.Do("tap Btn_Close", "wait 3");
-        Assert.True(Play.Shows("Ui_Title") && !Game_SaveLoad.sEvaluste);
+        Assert.True(Play.Shows("Ui_Title") && !Game_SaveLoad.sEvaluate);
         Assert.Equal(0, Game_SaveLoad.sEnterGame);
 
         Game_SaveLoad.sEnterGame = 2;
         Play.Start(keepSave: true);
         Assert.True(Play.Shows("Ui_Evaluate"));
         Play.Do("tap Btn_Bad", "wait 3");
-        Assert.True(Play.Shows("Ui_Title") && Game_SaveLoad.sEvaluste);
+        Assert.True(Play.Shows("Ui_Title") && Game_SaveLoad.sEvaluate);
         Assert.DoesNotContain("open url", Play.Log.ToString());
 
         Game_SaveLoad.sEnterGame = 5;

@@ -17,7 +17,7 @@ namespace CommonCode
 			obj.SetActive( isActive );
 		}
 
-		public static void safeDestory( this GameObject obj )
+		public static void safeDestroy( this GameObject obj )
 		{
 			if( obj != null )
 			{

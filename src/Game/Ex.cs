@@ -58,7 +58,7 @@ namespace Game
                 // the sound only when it lands.
                 tran.DOPath(path, 0.6f, PathType.CatmullRom, PathMode.Full3D).SetDelay(sec).SetEase(Ease.InQuad).OnComplete(() =>
                 {
-                    flyObj.safeDestory();
+                    flyObj.safeDestroy();
                     Game_SaveLoad.sGold += coinGold;
                     Ui_Misc.Inst.refresh(false);
                     Vals.Inst._snd._snd_get_cherry.loaded.play();

@@ -6,7 +6,7 @@ namespace Game
     public static class Ex_SndMgr_Filter
     {
         /// <summary> 设置模糊 </summary>
-        public static void setFilterEnbale(this SndMgr sndMgr, bool b)
+        public static void setFilterEnable(this SndMgr sndMgr, bool b)
         {
             // Missing filter is not an error; the call is simply a no-op.
             var filter = sndMgr.GetComponentInChildren<AudioLowPassFilter>();

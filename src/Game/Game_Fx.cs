@@ -107,7 +107,7 @@ namespace Game {
             if (_destroyWithSubObj == false) {
                 detachChildren();
             }
-            gameObject.safeDestory();
+            gameObject.safeDestroy();
         }
 
         public virtual void setDir(Vector3 dir) {

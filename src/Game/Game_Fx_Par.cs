@@ -80,7 +80,7 @@ namespace Game {
                     }
                     yield return null;
                 }
-                gameObject.safeDestory();
+                gameObject.safeDestroy();
             }
             else {
                 var parList = GetComponentsInChildren<ParticleSystem>();
@@ -101,7 +101,7 @@ namespace Game {
                     }
                     yield return null;
                 }
-                gameObject.safeDestory();
+                gameObject.safeDestroy();
             }
         }
     }

@@ -28,9 +28,9 @@ namespace Game{
         static bool isLoad = false;
 
         public static void loadObjsAndScene(){
-            Ex_GameObject.safeDestory(_curLevelObj);
+            Ex_GameObject.safeDestroy(_curLevelObj);
             _curLevelObj = null;
-            Ex_GameObject.safeDestory(_nextLevelObj);
+            Ex_GameObject.safeDestroy(_nextLevelObj);
             _nextLevelObj = null;
 
             Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
@@ -357,7 +357,7 @@ namespace Game{
                     yield return new WaitForSeconds(0.6f);
                     Game_CamFx.Inst.show(eCamFxType.cakeSmall_explode, true);
                     _curLevel.endCandlesFall(true);
-                    Ex_GameObject.safeDestory(cakeTrans.gameObject);
+                    Ex_GameObject.safeDestroy(cakeTrans.gameObject);
                     Vals.Inst._snd._snd_boom_cake_normal.loaded.play(-1f, 1f);
 
                     Transform mainCamTrans = Camera.main.transform;
@@ -573,7 +573,7 @@ namespace Game{
 
             // 禮物出現
             var levelAwardRoot = Ui_Misc.Inst.rLevelAwardRoot;
-            Ui_Misc.Inst.rQuesitonRoot.gameObject.to(true);
+            Ui_Misc.Inst.rQuestionRoot.gameObject.to(true);
             levelAwardRoot.gameObject.to(true);
             levelAwardRoot.localPosition = new Vector3(0f, 0f, 15000f);
             levelAwardRoot.DOLocalMove(Vector3.zero, 0.3f).SetEase(Vals.Inst._game._levelAwardMoveCurve);
@@ -607,17 +607,17 @@ namespace Game{
             Game_CamFx.Inst.show(eCamFxType.award_explode, true);
 
             // 問號關閉
-            Ui_Misc.Inst.rQuesitonRoot.gameObject.to(false);
+            Ui_Misc.Inst.rQuestionRoot.gameObject.to(false);
 
             yield return new WaitForSeconds(0.15f);
 
             float ranFloat = Random.Range(0f, 1f);
             List<CandleState> _candleStateList = new List<CandleState>();
-            string[] candleTpyes = Vals.Inst.getCandleBookTypes();
-            for (int j = 0; j < candleTpyes.Length; j++){
-                for (int i = 0; i < Vals.Inst.getCandles(candleTpyes[j]).Count; i++){
-                    if (!Game_SaveLoad.hasCandle(Vals.Inst.getCandles(candleTpyes[j])[i]._candle.rResName)){
-                        _candleStateList.Add(new CandleState { _name = Vals.Inst.getCandles(candleTpyes[j])[i]._candle.rResName, _tag = candleTpyes[j] });
+            string[] candleTypes = Vals.Inst.getCandleBookTypes();
+            for (int j = 0; j < candleTypes.Length; j++){
+                for (int i = 0; i < Vals.Inst.getCandles(candleTypes[j]).Count; i++){
+                    if (!Game_SaveLoad.hasCandle(Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName)){
+                        _candleStateList.Add(new CandleState { _name = Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName, _tag = candleTypes[j] });
                     }
                 }
             }
@@ -635,11 +635,11 @@ namespace Game{
                 GameObject candle = null;
                 bool isBreak = false;
                 string _awardCandleName = "Candle";
-                for (int j = 0; j < candleTpyes.Length; j++){
+                for (int j = 0; j < candleTypes.Length; j++){
                     if (isBreak) break;
-                    for (int i = 0; i < Vals.Inst.getCandles(candleTpyes[j]).Count; i++){
-                        if (Vals.Inst.getCandles(candleTpyes[j])[i]._candle.rResName == _candleStateList[ran]._name){
-                            List<Vals_CandleCfg> target = Vals.Inst.getCandles(candleTpyes[j]);
+                    for (int i = 0; i < Vals.Inst.getCandles(candleTypes[j]).Count; i++){
+                        if (Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName == _candleStateList[ran]._name){
+                            List<Vals_CandleCfg> target = Vals.Inst.getCandles(candleTypes[j]);
                             var candlePrefab = target[i]._candle.loaded;
                             candle = Object.Instantiate(candlePrefab, Vector3.zero, Quaternion.identity, levelAwardRoot) as GameObject;
                             candle.name = candlePrefab.name;
@@ -665,7 +665,7 @@ namespace Game{
                     yield return null;
                 }
 
-                Ex_GameObject.safeDestory(candle);
+                Ex_GameObject.safeDestroy(candle);
 
                 levelAwardMsg.rectTransform.parent.gameObject.to(false);
                 Game_CamFx.Inst.show(eCamFxType.award_explode, false);
@@ -741,7 +741,7 @@ namespace Game{
 
                 // 白色的淡出
                 Ui_GlbMask.flashScreen(Color.white, 0.8f, 0.8f, () => {
-                    Ex_GameObject.safeDestory(resCherryTrans.gameObject);
+                    Ex_GameObject.safeDestroy(resCherryTrans.gameObject);
                     Ui_Misc.Inst.setLevelShowLock(false);
                     Game_SaveLoad.sGold = resGold;
                     Ui_Misc.Inst.refresh(false);
@@ -807,7 +807,7 @@ namespace Game{
 
             // 禮物出現
             var levelAwardRoot = Ui_Misc.Inst.rLevelAwardRoot;
-            Ui_Misc.Inst.rQuesitonRoot.gameObject.to(true);
+            Ui_Misc.Inst.rQuestionRoot.gameObject.to(true);
             levelAwardRoot.gameObject.to(true);
             levelAwardRoot.localPosition = new Vector3(0f, 0f, 15000f);
             levelAwardRoot.DOLocalMove(Vector3.zero, 0.3f).SetEase(Vals.Inst._game._levelAwardMoveCurve);
@@ -830,7 +830,7 @@ namespace Game{
             Game_CamFx.Inst.show(eCamFxType.award_explode, true);
 
             // 問號關閉
-            Ui_Misc.Inst.rQuesitonRoot.gameObject.to(false);
+            Ui_Misc.Inst.rQuestionRoot.gameObject.to(false);
 
             yield return new WaitForSeconds(0.15f);
 
@@ -842,11 +842,11 @@ namespace Game{
 
 
                 List<CandleState> _candleStateList = new List<CandleState>();
-                string[] candleTpyes = Vals.Inst.getCandleBookTypes();
-                for (int j = 0; j < candleTpyes.Length; j++){
-                    for (int i = 0; i < Vals.Inst.getCandles(candleTpyes[j]).Count; i++){
-                        if (!Game_SaveLoad.hasCandle(Vals.Inst.getCandles(candleTpyes[j])[i]._candle.rResName)){
-                            _candleStateList.Add(new CandleState { _name = Vals.Inst.getCandles(candleTpyes[j])[i]._candle.rResName, _tag = candleTpyes[j] });
+                string[] candleTypes = Vals.Inst.getCandleBookTypes();
+                for (int j = 0; j < candleTypes.Length; j++){
+                    for (int i = 0; i < Vals.Inst.getCandles(candleTypes[j]).Count; i++){
+                        if (!Game_SaveLoad.hasCandle(Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName)){
+                            _candleStateList.Add(new CandleState { _name = Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName, _tag = candleTypes[j] });
                         }
                     }
                 }
@@ -858,11 +858,11 @@ namespace Game{
                 GameObject candle = null;
                 bool isBreak = false;
                 string _awardCandleName = "Candle";
-                for (int j = 0; j < candleTpyes.Length; j++){
+                for (int j = 0; j < candleTypes.Length; j++){
                     if (isBreak) break;
-                    for (int i = 0; i < Vals.Inst.getCandles(candleTpyes[j]).Count; i++){
-                        if (Vals.Inst.getCandles(candleTpyes[j])[i]._candle.rResName == _candleStateList[ran]._name){
-                            List<Vals_CandleCfg> target = Vals.Inst.getCandles(candleTpyes[j]);
+                    for (int i = 0; i < Vals.Inst.getCandles(candleTypes[j]).Count; i++){
+                        if (Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName == _candleStateList[ran]._name){
+                            List<Vals_CandleCfg> target = Vals.Inst.getCandles(candleTypes[j]);
                             var candlePrefab = target[i]._candle.loaded;
                             candle = Object.Instantiate(candlePrefab , Vector3.zero, Quaternion.identity, levelAwardRoot) as GameObject;
                             candle.name = candlePrefab.name;
@@ -890,7 +890,7 @@ namespace Game{
 
                 // 白色的淡出
                 Ui_GlbMask.flashScreen(Color.white, 0.5f, 0.5f, () => {
-                    Ex_GameObject.safeDestory(candle);
+                    Ex_GameObject.safeDestroy(candle);
 
                     Ui_Misc.Inst.setLevelShowLock(false);
                     Ui_Misc.Inst.refresh(false);
@@ -954,7 +954,7 @@ namespace Game{
                 // 白色的淡出
                 Ui_GlbMask.flashScreen(Color.white, 0.5f, 0.5f, () => {
                     resCherryTrans.DOKill(false);
-                    Ex_GameObject.safeDestory(resCherryTrans.gameObject);                
+                    Ex_GameObject.safeDestroy(resCherryTrans.gameObject);                
 
                     Game_SaveLoad.sGold = resGold;
 

@@ -230,7 +230,7 @@ namespace Game {
 					cherryTrans.DOPath(paths, 0.6f+randomDuration, PathType.CatmullRom).SetEase(Vals.Inst._game._awardCherryCurve).OnComplete((TweenCallback)(()=>{
 						goldTween.replay();
 						cherryTrans.DOKill();
-						cherryTrans.gameObject.safeDestory();
+						cherryTrans.gameObject.safeDestroy();
 						// Cherries land in random order, so the step counts landings, not orderI;
 						// the last one shows resGold.
 						float percent = ++landedNum/(float)cherryTransList.Length;

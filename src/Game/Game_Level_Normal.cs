@@ -66,7 +66,7 @@ namespace Game {
 			// from the candles still stuck in the cake.
 			int startIdx=_flyList.IndexOf(_flyHitBlock);
 			for (int ii=startIdx;ii<_flyList.Count;++ii)
-				_flyList[ii].gameObject.safeDestory();
+				_flyList[ii].gameObject.safeDestroy();
 			_flyList.RemoveRange(startIdx, _flyList.Count-startIdx);
 			// Example: hp 8 with 5 candles left gives hp 3 and hit count 5.
 			_hp = _levelData._hp-_flyList.Count;

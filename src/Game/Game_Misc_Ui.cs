@@ -125,7 +125,7 @@ namespace Game {
       }
     }
 
-    public GameObject rQuesitonRoot {
+    public GameObject rQuestionRoot {
       get {
         return _quesitonRect;
       }
@@ -204,8 +204,8 @@ namespace Game {
       // slot, and level 6 gives 0. When _currentOverLevels is 0 the result is -1 (C# remainder
       // keeps the sign), so no number is highlighted and the boss branch is skipped.
       int currIndex = (_currentOverLevels - 1) % 5;
-      Color color_nomal;
-      ColorUtility.TryParseHtmlString("#ffffff", out color_nomal);
+      Color color_normal;
+      ColorUtility.TryParseHtmlString("#ffffff", out color_normal);
       Color color_shine;
       ColorUtility.TryParseHtmlString("#ffea01", out color_shine);
       Color color_stage;
@@ -262,7 +262,7 @@ namespace Game {
         if (i == currIndex) {
           _numsImg[i].color = color_shine;
         } else {
-          _numsImg[i].color = color_nomal;
+          _numsImg[i].color = color_normal;
         }
       }
     }
@@ -470,7 +470,7 @@ namespace Game {
           Ease.InExpo
         ).OnComplete(() => {
           goldTween.replay();
-          CommonCode.Ex_GameObject.safeDestory(flyObj);
+          CommonCode.Ex_GameObject.safeDestroy(flyObj);
           float factor = (orderI + 1f) / flyCount;
           float res = Mathf.Lerp(curGold, resGold, factor);
           Game_SaveLoad.sGold = (int)res;
@@ -548,7 +548,7 @@ namespace Game {
           // The delayed call can run after the object is already gone. Unity's overloaded
           // comparison with null catches that case.
           if (this != null) {
-            CommonCode.Ex_GameObject.safeDestory(gameObject);
+            CommonCode.Ex_GameObject.safeDestroy(gameObject);
           }
         });
       }

@@ -25,7 +25,7 @@ namespace Game
 		Tweener		_tween;
 		Vector3		_angles;
 
-		bool		_autoDestory = true;
+		bool		_autoDestroy = true;
 
 		void Awake()
 		{
@@ -56,7 +56,7 @@ namespace Game
 		{
 			// The candle removes itself once its root is gone, unless throwToSky has already
 			// detached it.
-			if (_autoDestory && rwRootObj == null && gameObject != null)
+			if (_autoDestroy && rwRootObj == null && gameObject != null)
 			{
 				Destroy(gameObject);
 			}
@@ -85,7 +85,7 @@ namespace Game
 			// Half brightness marks a candle that has been fired.
 			_matBlock.SetFloat("_Bright", .5f);
 			_render.SetPropertyBlock(_matBlock);
-			Ex_GameObject.safeDestory(_readyFx);
+			Ex_GameObject.safeDestroy(_readyFx);
 
 			// Distance and height share one index, so both arrays must have the same length.
 			int index = UnityEngine.Random.Range(0, _flyDis.Length);
@@ -280,7 +280,7 @@ namespace Game
 			_trans.parent = null;
 			// Physics now owns the candle, so it must not self-destroy when its root goes; the
 			// delayed call removes it after 2 seconds.
-			_autoDestory = false;
+			_autoDestroy = false;
 			_rig.useGravity = true;
 			_ani.transform.localPosition = new Vector3(0f, 0f, 1f);
 			if (dirFront)
@@ -293,7 +293,7 @@ namespace Game
 				_rig.angularVelocity = new Vector3(Random.Range(-45f, 45f), Random.Range(-45f, 45f), Random.Range(-45f, 45f));
 				CommonCode.Ex.delayCall(2f, () => 
 				{
-					Ex_GameObject.safeDestory(gameObject);
+					Ex_GameObject.safeDestroy(gameObject);
 				});
 			}
 			else
@@ -307,7 +307,7 @@ namespace Game
 				_rig.angularVelocity = new Vector3(Random.Range(-45f, 45f), Random.Range(-45f, 45f), Random.Range(-45f, 45f));
 				CommonCode.Ex.delayCall(2f, () => 
 				{
-					Ex_GameObject.safeDestory(gameObject);
+					Ex_GameObject.safeDestroy(gameObject);
 				});
 			}
 		}

@@ -100,7 +100,7 @@ namespace Game
 			}
 		}
 
-		public static bool sEvaluste
+		public static bool sEvaluate
 		{
 			get
 			{

@@ -157,7 +157,7 @@ namespace Game
             _tweener = DOTween.To(() => this.horizontalScrollbar.value, r => this.horizontalScrollbar.value = r, value / (content.childCount) * tempScale, moveTime).OnComplete(() => {if(OnFinished!=null){OnFinished();} });
         }
 
-        public void LeaveCandlebook()
+        public void LeaveCandleBook()
         {
             StopAllAni();
         }

@@ -46,13 +46,13 @@ public class UI_Store : Ui_Generic {
   /// sound manager is still alive.
   /// </summary>
   void Start() {
-    Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, true);
+    Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, true);
     UpdateAd_Share();
   }
 
   void OnDestroy() {
     if (Glb<SndMgr>.hasInst) {
-      Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, false);}
+      Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, false);}
   }
 
   void InitEnterAni() {
@@ -78,7 +78,7 @@ public class UI_Store : Ui_Generic {
     UI_Comp_StoreScrollControl.LeaveCandleBook(() => {
       _topAni.localPosition = new Vector3(0, 800, 0);
       _bottomAni.localPosition = new Vector3(0, -500, 0);
-      Ex_GameObject.safeDestory(gameObject);
+      Ex_GameObject.safeDestroy(gameObject);
     });
     Glb<Game_Scene_Store>.Inst.exitCam(0.01f, () => {
 

@@ -59,7 +59,7 @@ namespace Game
         private float _enterAniTime = 0.3f;
         private UI_Comp_ScrollControl _candlesScrollControl;
 
-        Tweener _snakeAni;
+        Tweener _shakeAni;
 
         [SerializeField]
         private GameObject _btnAdObj;
@@ -77,16 +77,16 @@ namespace Game
             InitSelectCandle();
             InitCandleScroll();
             InitRandomCandle();
-            UpdateCanlesUnlockStateList();
+            UpdateCandlesUnlockStateList();
             InitUnlockBtnState();
 
             UpdateTopBtnText();
-            UpDateTopBtnNewShow();
+            UpdateTopBtnNewShow();
         }
 
         private void Start()
         {
-            Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, true);
+            Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, true);
 
             if (UnityAndroid.Inst.canAdStore())
             {
@@ -101,7 +101,7 @@ namespace Game
         private void OnDestroy()
         {
             if(Glb<SndMgr>.hasInst)
-            Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, false);
+            Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, false);
         }
         /// <summary>
         /// Plays the enter animation. With isReturnBack (coming back from the random screen), the
@@ -263,7 +263,7 @@ namespace Game
 
         public void ui_btnBattle()
         {
-            Ex_GameObject.safeDestory(this.gameObject);
+            Ex_GameObject.safeDestroy(this.gameObject);
             Glb<Game_Scene_CandleBook>.Inst.exitCam(1.0f, () =>
            {
                 Ex_GameObject.to(Glb<Game_Scene_CandleBook>.Inst.gameObject, false);
@@ -287,7 +287,7 @@ namespace Game
             CommonCode.Ex.isLocked("btn lock", 1);
             _candlesScrollControl._isCanDrag = false;
             _candlesScrollControl.LeaveCandleBook();
-            _topBtnScroll.LeaveCandlebook();
+            _topBtnScroll.LeaveCandleBook();
             _topAni.localPosition = new Vector3(0, 500, 0);
             _bottomAni.localPosition = new Vector3(0, -500, 0);
             Ui_GlbMask.to(true);
@@ -314,7 +314,7 @@ namespace Game
 
                 Glb<Game_Scene_Battle>.Inst.enterCam(0.1f, () =>
             {
-                Ex_GameObject.safeDestory(this.gameObject);
+                Ex_GameObject.safeDestroy(this.gameObject);
                 Ui_GlbMask.to(false);
                     
             },
@@ -348,7 +348,7 @@ namespace Game
             _candlesScrollControl.Init(0.1f);
         }
 
-        public void ui_btnUnlock(RectTransform snakeRect)
+        public void ui_btnUnlock(RectTransform shakeRect)
         {
             if (_controlState != Game.ControlState.None)
             {
@@ -368,13 +368,13 @@ namespace Game
             {
                 // A running shake is killed and its rect reset to the origin first, so repeated
                 // taps don't stack offsets.
-                if(_snakeAni!=null)
+                if(_shakeAni!=null)
                 {
-                    _snakeAni.Kill();
-                    snakeRect.localPosition = new Vector3(0,0,0);
+                    _shakeAni.Kill();
+                    shakeRect.localPosition = new Vector3(0,0,0);
                 }
                  // A 0.1 s horizontal shake of 30 units, repeated 4 times.
-                 _snakeAni = snakeRect.DOShakePosition(0.1f, new Vector3(-30, 0, 0), 1, 90, false, true).SetLoops(4);
+                 _shakeAni = shakeRect.DOShakePosition(0.1f, new Vector3(-30, 0, 0), 1, 90, false, true).SetLoops(4);
                 Ui_Misc.Inst.GoldWarn();
                 return;
             }
@@ -455,21 +455,21 @@ namespace Game
             var scene = Glb<Game_Scene_CandleBook>.Inst;
             _centerAni = scene._centerAni;
             _centerAni.gameObject.SetActive(false);
-            var candleTpyes = Vals.Inst.getCandleBookTypes();
+            var candleTypes = Vals.Inst.getCandleBookTypes();
             bool _isBreak = false;
             // Looks up the config entry whose rResName matches the unlocked name to spawn its
             // model; _isBreak stops the outer loop once the inner loop has found it.
-            for (int i = 0; i < candleTpyes.Length; i++)
+            for (int i = 0; i < candleTypes.Length; i++)
             {
                 if(_isBreak)
                 {
                     break;
                 }
-                for (int j = 0; j < Vals.Inst.getCandles(candleTpyes[i]).Count; j++)
+                for (int j = 0; j < Vals.Inst.getCandles(candleTypes[i]).Count; j++)
                 {
-                    if (Vals.Inst.getCandles(candleTpyes[i])[j]._candle.rResName == _candleStateList[_ran]._name)
+                    if (Vals.Inst.getCandles(candleTypes[i])[j]._candle.rResName == _candleStateList[_ran]._name)
                     {
-                        var candleCfg = Vals.Inst.getCandles(candleTpyes[i]);
+                        var candleCfg = Vals.Inst.getCandles(candleTypes[i]);
                         var _candle = candleCfg[j]._candle.loaded;
                         var candle = GameObject.Instantiate(_candle, Vector3.zero, Quaternion.identity);
                         candle.name = _candle.name;
@@ -518,7 +518,7 @@ namespace Game
             // Iterates backwards so the child indices stay valid while children are destroyed.
             for(int i = _randomCandle.childCount-1;i>=0;i--)
             {
-                Ex_GameObject.safeDestory(_randomCandle.GetChild(i).gameObject);
+                Ex_GameObject.safeDestroy(_randomCandle.GetChild(i).gameObject);
             }
             _randomCandle.gameObject.SetActive(false);
             _candleScrollRoot.gameObject.SetActive(true);
@@ -548,10 +548,10 @@ namespace Game
 
             for (int i = _randomCandle.childCount - 1; i >= 0; i--)
             {
-                Ex_GameObject.safeDestory(_randomCandle.GetChild(i).gameObject);
+                Ex_GameObject.safeDestroy(_randomCandle.GetChild(i).gameObject);
             }
             _candlesScrollControl.LeaveCandleBook();
-            _topBtnScroll.LeaveCandlebook();
+            _topBtnScroll.LeaveCandleBook();
             _randomCandle.gameObject.SetActive(false);
             _candleScrollRoot.gameObject.SetActive(true);
 
@@ -561,7 +561,7 @@ namespace Game
 
             _candleScrollRoot.position = new Vector3(0, _candleScrollRoot.position.y, _candleScrollRoot.position.z);
             Ex_GameObject.to(Glb<Game_Scene_CandleBook>.Inst.gameObject, false);
-            Ex_GameObject.safeDestory(this.gameObject);
+            Ex_GameObject.safeDestroy(this.gameObject);
             stage = Game_SaveLoad.sStayLevelIndexEndless;
             Glb<Game_Scene_Battle>.Inst.show();
             Game_Level.loadObjsAndScene();
@@ -619,7 +619,7 @@ namespace Game
                 Game_SaveLoad.sSelectCandle = _candlesScrollControl._choiceCandle.name;
                 _candlesScrollControl._isCanDrag = false;
                 _candlesScrollControl.LeaveCandleBook();
-                _topBtnScroll.LeaveCandlebook();
+                _topBtnScroll.LeaveCandleBook();
                 _topAni.localPosition = new Vector3(0, 500, 0);
                 _bottomAni.localPosition = new Vector3(0, -500, 0);
                 foreach (var c in _candleModels)
@@ -629,7 +629,7 @@ namespace Game
                 _candleModels.Clear();
                 _candleScrollRoot.position = new Vector3(0, _candleScrollRoot.position.y, _candleScrollRoot.position.z);
                 Ex_GameObject.to(Glb<Game_Scene_CandleBook>.Inst.gameObject, false);
-                Ex_GameObject.safeDestory(this.gameObject);
+                Ex_GameObject.safeDestroy(this.gameObject);
                 stage = Game_SaveLoad.sStayLevelIndexEndless;
                 Glb<Game_Scene_Battle>.Inst.show();
                 Game_Level.loadObjsAndScene();
@@ -750,19 +750,19 @@ namespace Game
         /// Collects every locked candle across all categories. These are the pool for the random
         /// unlock.
         /// </summary>
-        private void UpdateCanlesUnlockStateList()
+        private void UpdateCandlesUnlockStateList()
         {
             _candleStateList = new List<CandleState>();
-            var candleTpyes = Vals.Inst.getCandleBookTypes();
-            for (int i = 0; i < candleTpyes.Length; i++)
+            var candleTypes = Vals.Inst.getCandleBookTypes();
+            for (int i = 0; i < candleTypes.Length; i++)
             {
-                for (int j = 0; j < Vals.Inst.getCandles(candleTpyes[i]).Count; j++)
+                for (int j = 0; j < Vals.Inst.getCandles(candleTypes[i]).Count; j++)
                 {
-                    if (!Game_SaveLoad.hasCandle(Vals.Inst.getCandles(candleTpyes[i])[j]._candle.rResName))
+                    if (!Game_SaveLoad.hasCandle(Vals.Inst.getCandles(candleTypes[i])[j]._candle.rResName))
                     {
                         var _state = new CandleState();
-                        _state._name = Vals.Inst.getCandles(candleTpyes[i])[j]._candle.rResName;
-                        _state._tag = candleTpyes[i];
+                        _state._name = Vals.Inst.getCandles(candleTypes[i])[j]._candle.rResName;
+                        _state._tag = candleTypes[i];
                         _candleStateList.Add(_state);
                     }
                 }
@@ -797,7 +797,7 @@ namespace Game
         /// With no argument, hides every "new" badge. Given a candle name, shows the badge on each
         /// category that contains it.
         /// </summary>
-        private void UpDateTopBtnNewShow(string tag = null)
+        private void UpdateTopBtnNewShow(string tag = null)
         {
             if(tag == null)
             {

@@ -30,9 +30,9 @@ namespace Game{
 		public void ui_btnGood(){
 			// Opens the store page and closes at once, with no exit animation.
 			Application.OpenURL (Config_Dalvetor.APPURL);
-			Ex_GameObject.safeDestory (gameObject);
-			// Rating or declining sets sEvaluste; closing with the X button does not.
-			Game_SaveLoad.sEvaluste = true;
+			Ex_GameObject.safeDestroy (gameObject);
+			// Rating or declining sets sEvaluate; closing with the X button does not.
+			Game_SaveLoad.sEvaluate = true;
 			Main.CloseEvaluate ();
 		}
 		public void ui_btnBad(){
@@ -64,9 +64,9 @@ namespace Game{
 				}
 				// Destroying first and hiding the mask afterwards keeps input blocked until the
 				// prompt is gone.
-				Ex_GameObject.safeDestory (gameObject);
+				Ex_GameObject.safeDestroy (gameObject);
 				Ui_GlbMask.to (false);
-				Game_SaveLoad.sEvaluste = true;
+				Game_SaveLoad.sEvaluate = true;
 				Main.CloseEvaluate ();
 
 			});
@@ -83,7 +83,7 @@ namespace Game{
 			if (_moveRotAni != null) {
 				_moveRotAni.Kill ();
 			}
-			// Same exit as ui_btnBad but sEvaluste stays unset, so the prompt can appear again.
+			// Same exit as ui_btnBad but sEvaluate stays unset, so the prompt can appear again.
 			Ui_GlbMask.to (true);
 			_moveXAni = _moveRect.DOLocalMoveX (_endPos.x, _duration).SetEase (_endCur);
 			_moveYAni = _moveRect.DOLocalMoveY (_endPos.y, _duration).SetEase (_endCur);
@@ -97,7 +97,7 @@ namespace Game{
 				if (_moveRotAni != null) {
 					_moveRotAni.Kill ();
 				}
-				Ex_GameObject.safeDestory (gameObject);
+				Ex_GameObject.safeDestroy (gameObject);
 				Ui_GlbMask.to (false);
 				Main.CloseEvaluate ();
 

@@ -55,7 +55,7 @@ namespace Game{
 			yield return null;
 		}
 		private void Start(){
-			Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst,true);
+			Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst,true);
 			Ex.play (Vals.Inst._snd._snd_new_score.loaded);
 			// Stops the music so the new-score sound plays alone.
 			SndMgr.Inst.changeBgm ((AudioClip)null, false);
@@ -77,7 +77,7 @@ namespace Game{
 			
 
 			// The popup is destroyed before the next screen or level load is chosen.
-			Ex_GameObject.safeDestory (gameObject);
+			Ex_GameObject.safeDestroy (gameObject);
 			if (uiType == 1) {
 				GameObject uiNewHighScore = Glb.glbInst (Vals.Inst._ui._uiLose.loaded);
 				Ui_Generic uiNewHighScore_Gen = uiNewHighScore.GetComponent<Ui_Generic> ();
@@ -87,7 +87,7 @@ namespace Game{
 			} else if (uiType == 0) {
 				// Turns the filter off and resumes music only if the sound manager exists.
 				if (Glb<SndMgr>.hasInst) {
-					Ex_SndMgr_Filter.setFilterEnbale (SndMgr.Inst, false);
+					Ex_SndMgr_Filter.setFilterEnable (SndMgr.Inst, false);
 					SndMgr.Inst.changeBgm (string.Empty, true, false);
 				}
 				Ui_Misc.Inst.InitLevelData ();

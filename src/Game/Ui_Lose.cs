@@ -48,7 +48,7 @@ namespace Game
         }
 
 		void Start() {
-            SndMgr.Inst.setFilterEnbale(true);
+            SndMgr.Inst.setFilterEnable(true);
             //变化音频
             SndMgr.Inst.changeBgm(null, false, true);
 
@@ -113,7 +113,7 @@ namespace Game
             }
             foreach (var item in _objLoseList) {
                 if (item != null) {
-                    item.gameObject.safeDestory();
+                    item.gameObject.safeDestroy();
                 }
             }
 
@@ -216,16 +216,16 @@ namespace Game
                 UnityAndroid._rtAdContinueNum--;
                 Ui_Misc.Inst._isCanContinue = false;
 
-                SndMgr.Inst.setFilterEnbale(false);
+                SndMgr.Inst.setFilterEnable(false);
                 // First callback is the reward: closes this screen and resumes play; the second
                 // hides the button when the ad ends without a reward.
                 UnityAndroid.Inst.showAdReward(() => {             
-                    this.gameObject.safeDestory();
+                    this.gameObject.safeDestroy();
                     Glb<Game_Scene_Lose>.Inst.gameObject.to(false);
                     Glb<Game_Scene_Battle>.Inst.show();
 
                     if (Glb<SndMgr>.hasInst) {
-                        Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, false);
+                        Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, false);
                         SndMgr.Inst.changeBgm(string.Empty, true, false, false);
                     }
                     // Resumes from the level where the player lost.
@@ -245,7 +245,7 @@ namespace Game
             if (UnityAndroid.Inst.hasAdReward()) {
                 UnityAndroid._rtAdContinueCd = 3;
 
-                SndMgr.Inst.setFilterEnbale(false);
+                SndMgr.Inst.setFilterEnable(false);
                 UnityAndroid.Inst.showAdReward(() => {
                     // Grants 50 cherries, flying from _adCherryObj.
                     Ui_Misc.Inst.StartIE(new getCherryData() { cherry = 50, startObj = _adCherryObj,bright = 1.5f});                  
@@ -264,7 +264,7 @@ namespace Game
         }
 
         void coRestart() {
-            this.gameObject.safeDestory();
+            this.gameObject.safeDestroy();
             Glb<Game_Scene_Lose>.Inst.gameObject.to(false);
 
             // A new high level leads to the high-score scene instead of a restart.
@@ -280,7 +280,7 @@ namespace Game
                 scoreUi.init(0);
             } else {
                 if (Glb<SndMgr>.hasInst) {
-                    Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, false);
+                    Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, false);
                     SndMgr.Inst.changeBgm(string.Empty, true, false, false);
                 }
                 Ui_Misc.Inst.InitLevelData();

@@ -63,7 +63,7 @@ namespace Game
         /// </summary>
         private void OnDestroy() {
             if (Glb<SndMgr>.hasInst) {
-                Ex_SndMgr_Filter.setFilterEnbale(SndMgr.Inst, false);
+                Ex_SndMgr_Filter.setFilterEnable(SndMgr.Inst, false);
                 SndMgr.Inst.changeBgm(string.Empty, true, false, false);
             }
 
@@ -85,7 +85,7 @@ namespace Game
         /// before the level reloads.
         /// </summary>
         void coRestart() {
-            this.gameObject.safeDestory();
+            this.gameObject.safeDestroy();
             Glb<Game_Scene_Lose>.Inst.gameObject.to(false);
 
             Ui_Misc.Inst.InitLevelData();

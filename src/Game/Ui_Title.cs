@@ -39,7 +39,7 @@ namespace Game
         [SerializeField] GameObject _testObj;
         [SerializeField] Text _testText;
 
-        Tweener _tweener_ScrollMove, _tweener_TopAni, _tweener_BottomAni, _tweener_GiftSnake;
+        Tweener _tweener_ScrollMove, _tweener_TopAni, _tweener_BottomAni, _tweener_GiftShake;
         bool isGoRight = true;
         bool _isCanGetGift;
         float _enterAniTime = 0.2f;
@@ -60,11 +60,11 @@ namespace Game
             _testObj.SetActive (isTest);
             _giftRefreshTime = Config_Dalvetor.Inst._giftCdTime;
 
-            float ratioWith = this.GetComponent<RectTransform> ().sizeDelta.x / 768; //16:9
-            _titleChildRect.localScale = new Vector3 (2 * ratioWith, 2 * ratioWith, 2 * ratioWith);
+            float ratioWidth = this.GetComponent<RectTransform> ().sizeDelta.x / 768; //16:9
+            _titleChildRect.localScale = new Vector3 (2 * ratioWidth, 2 * ratioWidth, 2 * ratioWidth);
 
             foreach (RectTransform item in _icRectLists) {
-                item.localScale = new Vector3 (1 * ratioWith, 1 * ratioWith, 1 * ratioWith);
+                item.localScale = new Vector3 (1 * ratioWidth, 1 * ratioWidth, 1 * ratioWidth);
             }
 
             InitGiftTime ();
@@ -167,7 +167,7 @@ namespace Game
 
             CommonCode.Ex.delayCall (1.1f, () => {
                 StopAllAni ();
-                Ex_GameObject.safeDestory (gameObject);
+                Ex_GameObject.safeDestroy (gameObject);
             });
         }
 
@@ -176,7 +176,7 @@ namespace Game
             Game_CamFx.Inst.show (eCamFxType.mistSmall, false);
 
             StopAllAni ();
-            Ex_GameObject.safeDestory (gameObject);
+            Ex_GameObject.safeDestroy (gameObject);
             Game_Scene_Battle.Inst.exitCam (0.3f, () => {
                 Game_Scene_Battle.Inst.hide ();
 
@@ -192,7 +192,7 @@ namespace Game
             Game_CamFx.Inst.show (eCamFxType.mistSmall, false);
 
             StopAllAni ();
-            Ex_GameObject.safeDestory (gameObject);
+            Ex_GameObject.safeDestroy (gameObject);
             Game_Scene_Battle.Inst.exitCam (0.2f, () => {
                 Game_Scene_Battle.Inst.hide ();
 
@@ -302,8 +302,8 @@ namespace Game
             if (_tweener_BottomAni != null) {
                 _tweener_BottomAni.Kill ();
             }
-            if (_tweener_GiftSnake != null) {
-                _tweener_GiftSnake.Kill ();
+            if (_tweener_GiftShake != null) {
+                _tweener_GiftShake.Kill ();
             }
 
             _titleRect.DOKill ();
@@ -345,11 +345,11 @@ namespace Game
                 _overGiftImg.gameObject.SetActive (true);
                 _fillGiftImg.gameObject.SetActive (false);
                 isGetGift = false;
-                StartCoroutine (ISnakeAni ());
+                StartCoroutine (IShakeAni ());
             } else {
                 isGetGift = true;
-                if (_tweener_GiftSnake != null) {
-                    _tweener_GiftSnake.Kill ();
+                if (_tweener_GiftShake != null) {
+                    _tweener_GiftShake.Kill ();
                 }
                 _giftRect.localScale = new Vector3 (1, 1, 1);
                 _overGiftImg.gameObject.SetActive (false);
@@ -357,10 +357,10 @@ namespace Game
             }
         }
 
-        IEnumerator ISnakeAni ()
+        IEnumerator IShakeAni ()
         {
             while (!isGetGift) {
-                _tweener_GiftSnake = _giftRect.DOShakeScale (2, 0.25f, 10, 90, true);
+                _tweener_GiftShake = _giftRect.DOShakeScale (2, 0.25f, 10, 90, true);
                 int ranTime = UnityEngine.Random.Range (3, 5);
                 yield return new WaitForSeconds (ranTime);
             }

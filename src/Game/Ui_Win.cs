@@ -32,7 +32,7 @@ namespace Game
 
         public void ui_btnNext ()
         {
-            Ex_GameObject.safeDestory (gameObject);
+            Ex_GameObject.safeDestroy (gameObject);
             Game_Level.endGetAward ();
         }
     }

@@ -23,10 +23,10 @@ namespace UnityEngine.UI
 
             // Reserves room for the copies; note the code appends eight shadow copies, so the list
             // still grows past this capacity.
-            var neededCpacity = verts.Count * 5;
-            if (verts.Capacity < neededCpacity)
+            var neededCapacity = verts.Count * 5;
+            if (verts.Capacity < neededCapacity)
             {
-                verts.Capacity = neededCpacity;
+                verts.Capacity = neededCapacity;
             }
 
             Vector2 effectDistance = new Vector2(m_size, m_size);
