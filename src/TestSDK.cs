@@ -37,12 +37,12 @@ public class TestSDK : MonoBehaviour
         }
         index++;
         method.text = methodNames[index % methodNames.Length];
-        receive.text = empty;
+        receive.text = noReplyText;
     }
 
     AndroidJavaObject _androidObj;
 
-    string empty = "nothing received";
+    string noReplyText = "nothing received";
 
     /// <summary> 显式Java接口 </summary>
     /// <param name="rawStr">返回一些信息</param>

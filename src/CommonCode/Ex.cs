@@ -14,8 +14,8 @@ namespace CommonCode
 	{
 		private static Dictionary<string, float> _lockList = new Dictionary<string, float>( 16 );
 
-		private static Dictionary<Type, Dictionary<int, int>> _enumInfoBuf = new Dictionary<Type, Dictionary<int, int>>( 32 );
-		private static Dictionary<Type, Dictionary<int, int>> _enumInfoBuf_1 = new Dictionary<Type, Dictionary<int, int>>( 32 );
+		private static Dictionary<Type, Dictionary<int, int>> _enumIntToIndexBuf = new Dictionary<Type, Dictionary<int, int>>( 32 );
+		private static Dictionary<Type, Dictionary<int, int>> _indexToEnumIntBuf = new Dictionary<Type, Dictionary<int, int>>( 32 );
 
 		private static Dictionary<string, float> _timeCost = new Dictionary<string, float>( 16 );
 
@@ -445,43 +445,43 @@ namespace CommonCode
 			}
 		}
 
-		private static Dictionary<int, int> getEnumInfo( Type eType, bool useBuf_1 = false )
+		private static Dictionary<int, int> getEnumInfo( Type eType, bool byIndex = false )
 		{
-		    Dictionary<int, int> indexToEnumInt;
-			if( useBuf_1 == false )
+		    Dictionary<int, int> infoDict;
+			if( byIndex == false )
 			{
-				if( _enumInfoBuf.TryGetValue(eType, out indexToEnumInt) == false )	// int to index
+				if( _enumIntToIndexBuf.TryGetValue(eType, out infoDict) == false )	// int to index
 				{
 		            var arr = Enum.GetValues( eType );
-					indexToEnumInt = new Dictionary<int, int>( arr.Length );
-			        Dictionary<int, int> enumIntToIndex = new Dictionary<int, int>( arr.Length );
+					infoDict = new Dictionary<int, int>( arr.Length );
+			        Dictionary<int, int> indexToEnumInt = new Dictionary<int, int>( arr.Length );
 					for( int i = 0; i < arr.Length; ++i )
 					{
-			            indexToEnumInt[(int)arr.GetValue(i)] = i;
-						enumIntToIndex[i] = (int)arr.GetValue(i);
+			            infoDict[(int)arr.GetValue(i)] = i;
+						indexToEnumInt[i] = (int)arr.GetValue(i);
 			        }
-					_enumInfoBuf[eType] = indexToEnumInt;
-					_enumInfoBuf_1[eType] = enumIntToIndex;
+					_enumIntToIndexBuf[eType] = infoDict;
+					_indexToEnumIntBuf[eType] = indexToEnumInt;
 				}
 			}
 			else
 			{
-				if( _enumInfoBuf_1.TryGetValue(eType, out indexToEnumInt) == false )	// index to int
+				if( _indexToEnumIntBuf.TryGetValue(eType, out infoDict) == false )	// index to int
 				{
 					var arr = Enum.GetValues( eType );
-					indexToEnumInt = new Dictionary<int, int>( arr.Length );
+					infoDict = new Dictionary<int, int>( arr.Length );
 			        Dictionary<int, int> enumIntToIndex = new Dictionary<int, int>( arr.Length );
 					for( int i = 0; i < arr.Length; ++i )
 					{
-			            indexToEnumInt[i] = (int)arr.GetValue(i);
+			            infoDict[i] = (int)arr.GetValue(i);
 						enumIntToIndex[(int)arr.GetValue(i)] = i;
 			        }
-					_enumInfoBuf_1[eType] = indexToEnumInt;
-					_enumInfoBuf[eType] = enumIntToIndex;
+					_indexToEnumIntBuf[eType] = infoDict;
+					_enumIntToIndexBuf[eType] = enumIntToIndex;
 				}
 			}
 
-		    return indexToEnumInt;
+		    return infoDict;
 		}
 
 		public static int indexEnum( this int val, System.Enum e )
@@ -556,12 +556,12 @@ namespace CommonCode
 			return false;
 		}
 
-		public static bool hasMatchWords( this string str_0, string str_1, char splitChar = ' ' )
+		public static bool hasMatchWords( this string text, string words, char splitChar = ' ' )
 		{
-			string[] strArr_1 = str_1.Split(splitChar);
-			foreach( string str in strArr_1 )
+			string[] wordArr = words.Split(splitChar);
+			foreach( string word in wordArr )
 			{
-				if( str_0.Contains(str) )
+				if( text.Contains(word) )
 				{
 					return true;
 				}

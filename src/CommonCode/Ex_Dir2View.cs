@@ -62,8 +62,8 @@ namespace CommonCode
 			{
 				if( _dirWithY )
 				{
-					Vector3 camRot = _trans.position - _camTrans.position;
-					_trans.forward = (_reverse) ? camRot : -camRot;
+					Vector3 camDir = _trans.position - _camTrans.position;
+					_trans.forward = (_reverse) ? camDir : -camDir;
 				}
 				else
 				{
@@ -76,8 +76,8 @@ namespace CommonCode
 			{
 				if( _dirWithY )
 				{
-					Vector3 camRot = _camTrans.forward;
-					_trans.forward = (_reverse) ? camRot : -camRot;
+					Vector3 camDir = _camTrans.forward;
+					_trans.forward = (_reverse) ? camDir : -camDir;
 				}
 				else
 				{

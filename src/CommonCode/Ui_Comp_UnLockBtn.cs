@@ -36,8 +36,8 @@ public class Ui_Comp_UnLockBtn : MonoBehaviour,IPointerDownHandler,IPointerUpHan
 
 		// Keeps _pressThick of the cover's offset from the frame: an offset of (0,40,0) at 0.25
 		// presses the cover to (0,10,0).
-		Vector3 pos = (_coverRect.localPosition - _frameRect.localPosition) * _pressThick;
-		_coverRect.localPosition = _frameRect.localPosition + pos;
+		Vector3 offsetPos = (_coverRect.localPosition - _frameRect.localPosition) * _pressThick;
+		_coverRect.localPosition = _frameRect.localPosition + offsetPos;
 
 		SndMgr.Inst.playSnd(Vals.Inst._snd._snd_ui_button_pressed.loaded);
 

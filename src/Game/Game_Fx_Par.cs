@@ -26,8 +26,8 @@ namespace Game {
             if (_left != null && _right != null) {
                 // dir is a direction, so the camera's translation is left out (w is 0); positive
                 // local x selects the right variant.
-                var localPos = (Camera.main.transform.worldToLocalMatrix * dir);
-                if (localPos.x > 0f) {
+                var localDir = (Camera.main.transform.worldToLocalMatrix * dir);
+                if (localDir.x > 0f) {
                     _right.gameObject.to(true);
                 }
                 else {

@@ -186,36 +186,33 @@ namespace Game {
 
 
 				//檢查附近蠟燭
-				List<Transform> apt = _cakeObj.getUserdata<List<Transform>>(0);
+				List<Transform> blocks = _cakeObj.getUserdata<List<Transform>>(0);
 				// Excludes the candle just hit, which is the last entry in the list.
 				int hitObjNum = _hitCount-1;
-				if (hitObjNum>0 || (apt!=null && apt.Count>0)){
+				if (hitObjNum>0 || (blocks!=null && blocks.Count>0)){
 					Vector3 flyPtNow = flyObj.rTrans.position;
-					Transform lastCandle = null;
 					float minDis = 1000000;
 					for (int ii=0; ii<hitObjNum; ++ii){
 						Game_ObjFly fo = _flyList[ii];
 						Vector3 fromFlyPt = fo.rTrans.position - flyPtNow;
 						Vector2 localFromFlyPt = flyObj.rTrans.worldToLocalMatrix*fromFlyPt;
-						float godMagnitued = localFromFlyPt.magnitude;
-						if (godMagnitued<minDis){
-							minDis = godMagnitued;
-							lastCandle = fo.rTrans;
+						float localDis = localFromFlyPt.magnitude;
+						if (localDis<minDis){
+							minDis = localDis;
 						}
 					}
 
-					if (apt!=null){
-						foreach (Transform goObj in apt) {
-							if (!goObj.gameObject.activeSelf)
+					if (blocks!=null){
+						foreach (Transform block in blocks) {
+							if (!block.gameObject.activeSelf)
 								continue;
-							if (goObj.gameObject.layer==Ex.toInt(eLayer.cherry))
+							if (block.gameObject.layer==Ex.toInt(eLayer.cherry))
 								continue;
-							Vector3 fromFlyPt = goObj.position - flyPtNow;
+							Vector3 fromFlyPt = block.position - flyPtNow;
 							Vector2 localFromFlyPt = flyObj.rTrans.worldToLocalMatrix*fromFlyPt;
-							float godMagnitued = localFromFlyPt.magnitude;
-							if (godMagnitued<minDis){
-								minDis = godMagnitued;
-								lastCandle = goObj;
+							float localDis = localFromFlyPt.magnitude;
+							if (localDis<minDis){
+								minDis = localDis;
 							}
 						}
 					}
@@ -247,8 +244,8 @@ namespace Game {
 			}else if (hitObj.layer==Ex.toInt(eLayer.cherry)){
 				Transform tran = hitObj.transform;
 				RefGameObject refGo = Vals.Inst._fx._hitCherry;
-				GameObject hitCakePt = (GameObject)GameObject.Instantiate( refGo.loaded, hitObj.transform.parent );
-				hitCakePt.transform.position = tran.position;
+				GameObject hitCherryPt = (GameObject)GameObject.Instantiate( refGo.loaded, hitObj.transform.parent );
+				hitCherryPt.transform.position = tran.position;
 				hitObj.to(false);
 
 				Ex.play( Vals.Inst._snd._snd_hit_cherry.loaded );

@@ -209,18 +209,18 @@ namespace Game {
       Color color_shine;
       ColorUtility.TryParseHtmlString("#ffea01", out color_shine);
       Color color_stage;
-      // Same blue as colorhiw but with zero alpha, so the stage text starts invisible and fades in
+      // Same blue as color_stageShown but with zero alpha, so the stage text starts invisible and fades in
       // through DOColor.
       ColorUtility.TryParseHtmlString("#296FC100", out color_stage);
-      Color colorhiw;
-      ColorUtility.TryParseHtmlString("#296FC1FF", out colorhiw);
+      Color color_stageShown;
+      ColorUtility.TryParseHtmlString("#296FC1FF", out color_stageShown);
 
       // Boss slot: the skull slides to x=0 and grows to 1.5x. The stage label fades in only after
       // the scale tween completes.
       if (currIndex == 4) {
         _skullPosAni = _skullYellowImg.transform.parent.DOLocalMove(new Vector3(0, _skullYellowImg.transform.parent.localPosition.y, 0), 0.3f);
         _skullScaleAni = _skullYellowImg.transform.parent.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 0.3f).OnComplete(() => {
-          _levelStageColorAni = _levelStage.DOColor(colorhiw, 0.5f);
+          _levelStageColorAni = _levelStage.DOColor(color_stageShown, 0.5f);
         });
 
         _skullYellowImg.gameObject.SetActive(true);
@@ -302,8 +302,8 @@ namespace Game {
     /// record is updated here, before ShowLevel compares against it, so _isGetHighLevel is set
     /// here too.
     /// </summary>
-    public void refreshLevel(int _current) {
-      _currentOverLevels += _current; 
+    public void refreshLevel(int addedLevels) {
+      _currentOverLevels += addedLevels; 
       if (_currentOverLevels > Game_SaveLoad.sHighLevel) {
         _isGetHighLevel = true;
         Game_SaveLoad.sHighLevel = _currentOverLevels; 
@@ -447,8 +447,7 @@ namespace Game {
       var flyCount = 10;
       for (var i = 0; i < flyCount; ++i) {
         var orderI = i;
-        var randStartTrans = data.startObj;
-        var startPos = randStartTrans.transform.position;
+        var startPos = data.startObj.transform.position;
         var flyObj = Object.Instantiate(flyCherryPfb, startPos, Quaternion.identity);
         var flyTrans = flyObj.transform;
         flyTrans.localScale = new Vector3(0.1f, 0.1f, 0.1f);
@@ -496,7 +495,7 @@ namespace Game {
     public void GoldWarn() {
       // Colours are given in 0-255 form and divided by 255 for Unity's 0-1 Color.
       var startColor = new float[] {255f, 246f, 0f};
-      var obColor = new float[] {255f, 60f, 0f};
+      var warnColor = new float[] {255f, 60f, 0f};
       // Restarting the warning kills the old loop and restores the base colour, so repeated calls
       // never leave the text red.
       if (_goldWarnAni != null) {
@@ -504,7 +503,7 @@ namespace Game {
         _gold.color = new Color(startColor[0] / 255, startColor[1] / 255, startColor[2] / 255);
       }
       // 8 loops of 0.2 s flash the counter for 1.6 s before the colour is reset.
-      _goldWarnAni = _gold.DOColor(new Color(obColor[0] / 255, obColor[1] / 255, obColor[2] / 255), 0.2f).SetLoops(8).OnComplete(()=> {
+      _goldWarnAni = _gold.DOColor(new Color(warnColor[0] / 255, warnColor[1] / 255, warnColor[2] / 255), 0.2f).SetLoops(8).OnComplete(()=> {
         _gold.color = new Color(startColor[0] / 255, startColor[1] / 255, startColor[2] / 255);
       });
     }

@@ -107,16 +107,16 @@ namespace Game
 					// 0 lands on the line.
 					toPos.y += height * _heightCurve.Evaluate(val);
 
-					Vector3 splayStart = _trans.position;
-					Vector3 splayOffset = toPos - splayStart;
-					Vector3 splayDir = splayOffset.normalized;
+					Vector3 sweepStart = _trans.position;
+					Vector3 sweepOffset = toPos - sweepStart;
+					Vector3 sweepDir = sweepOffset.normalized;
 
-					_trans.forward = splayDir;
-					float splayDis = splayOffset.magnitude;
+					_trans.forward = sweepDir;
+					float sweepDis = sweepOffset.magnitude;
 					// The sweep starts 5 units behind and runs 5 extra, so a hit close to the
 					// candle is still caught.
-					Vector3 backUp = splayStart - splayDir * 5f;
-					RaycastHit[] hits = Physics.SphereCastAll(backUp, 0.2f, splayDir, splayDis + 5f, Ex.toBit(eLayer.cake) | Ex.toBit(eLayer.block) | Ex.toBit(eLayer.cherry));
+					Vector3 backUp = sweepStart - sweepDir * 5f;
+					RaycastHit[] hits = Physics.SphereCastAll(backUp, 0.2f, sweepDir, sweepDis + 5f, Ex.toBit(eLayer.cake) | Ex.toBit(eLayer.block) | Ex.toBit(eLayer.cherry));
 
 					// Priority: a block stops the flight first; cherries all count without
 					// stopping; the first cake hit stops it.
@@ -175,14 +175,14 @@ namespace Game
 				}
 
 				Vector3 toPos = startPos + disVec;
-				Vector3 splayStart = _trans.position;
-				Vector3 splayOffset = toPos - splayStart;
-				Vector3 splayDir = splayOffset.normalized;
-				_trans.forward = splayDir;
-				Vector3 backUp = splayStart - splayDir * 5f;
+				Vector3 sweepStart = _trans.position;
+				Vector3 sweepOffset = toPos - sweepStart;
+				Vector3 sweepDir = sweepOffset.normalized;
+				_trans.forward = sweepDir;
+				Vector3 backUp = sweepStart - sweepDir * 5f;
 				// A final 100-unit sweep toward the end point catches a target missed by the last
 				// step.
-				RaycastHit[] hits = Physics.SphereCastAll(backUp, 0.2f, splayDir, 100f, Ex.toBit(eLayer.cake) | Ex.toBit(eLayer.block) | Ex.toBit(eLayer.cherry));
+				RaycastHit[] hits = Physics.SphereCastAll(backUp, 0.2f, sweepDir, 100f, Ex.toBit(eLayer.cake) | Ex.toBit(eLayer.block) | Ex.toBit(eLayer.cherry));
 
 				if (hits.Length > 0)
 				{

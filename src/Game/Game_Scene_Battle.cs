@@ -54,8 +54,8 @@ namespace Game
 			// Without a current level there's no cake light to change.
 			if (Game_Level.rCurLevel == null)
 				return;
-			string keyName = Game_Level.rCurLevel.rLevelData._cakePfb.rResName;
-			Game_Env.Inst.changeCakeLight(keyName);
+			string cakeName = Game_Level.rCurLevel.rLevelData._cakePfb.rResName;
+			Game_Env.Inst.changeCakeLight(cakeName);
 		}
 
 		public override Transform getScenePos(string objName)

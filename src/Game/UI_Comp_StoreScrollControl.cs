@@ -483,18 +483,18 @@ namespace Game
             }
 
             //在选中物体两侧的物体动画
-            float lerp = 1f + _candleChangeScaleX * (1 - Math.Abs(num - numf));
-            float lerp_ = 1f + _candleChangeScaleX * (1 - Math.Abs(numc - numf));
-            float lerpY = 1f + _candleChangeScaleY * (1 - Math.Abs(num - numf));
-            float lerpY_ = 1f + _candleChangeScaleY * (1 - Math.Abs(numc - numf));
-            float lerpZ =_candleChangePosY * (1 - Math.Abs(num - numf));
-            float lerpC = 1f + _storeTopChangeScale * (1 - Math.Abs(num - numf));
-            float lerpR = _storeTopChangePosY * (1 - Math.Abs(num - numf));
-            float lerpO = _storeShadowChangePosY * (1 - Math.Abs(num - numf));
-            float lerpZ_ = _candleChangePosY * (1 - Math.Abs(numc - numf));
-            float lerpC_ = 1f + _storeTopChangeScale * (1 - Math.Abs(numc - numf));
-            float lerpR_ = _storeTopChangePosY * (1 - Math.Abs(numc - numf));
-            float lerpO_ = _storeShadowChangePosY * (1 - Math.Abs(numc - numf));
+            float scaleX = 1f + _candleChangeScaleX * (1 - Math.Abs(num - numf));
+            float scaleX_ = 1f + _candleChangeScaleX * (1 - Math.Abs(numc - numf));
+            float scaleY = 1f + _candleChangeScaleY * (1 - Math.Abs(num - numf));
+            float scaleY_ = 1f + _candleChangeScaleY * (1 - Math.Abs(numc - numf));
+            float posY =_candleChangePosY * (1 - Math.Abs(num - numf));
+            float topScale = 1f + _storeTopChangeScale * (1 - Math.Abs(num - numf));
+            float topPosY = _storeTopChangePosY * (1 - Math.Abs(num - numf));
+            float shadowPosY = _storeShadowChangePosY * (1 - Math.Abs(num - numf));
+            float posY_ = _candleChangePosY * (1 - Math.Abs(numc - numf));
+            float topScale_ = 1f + _storeTopChangeScale * (1 - Math.Abs(numc - numf));
+            float topPosY_ = _storeTopChangePosY * (1 - Math.Abs(numc - numf));
+            float shadowPosY_ = _storeShadowChangePosY * (1 - Math.Abs(numc - numf));
 
             // Keeps the index inside the child range when it rounds or steps past the last item.
             if (num == parent.transform.childCount)
@@ -517,25 +517,25 @@ namespace Game
                 {
                     if (i == num)
                     {
-                        parent.transform.GetChild(i).localScale = new Vector3(lerp, lerpY, 1);
-                        parent.transform.GetChild(i).localPosition = new Vector3(parent.transform.GetChild(i).localPosition.x, lerpZ, 0);
+                        parent.transform.GetChild(i).localScale = new Vector3(scaleX, scaleY, 1);
+                        parent.transform.GetChild(i).localPosition = new Vector3(parent.transform.GetChild(i).localPosition.x, posY, 0);
 
-                        ui_Comp_GoodBtns[i]._topRect.transform.localScale = new Vector3(lerpC, lerpC, 1);
-                        ui_Comp_GoodBtns[i]._topRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._topRect.transform.localPosition.x, lerpR, 0);
+                        ui_Comp_GoodBtns[i]._topRect.transform.localScale = new Vector3(topScale, topScale, 1);
+                        ui_Comp_GoodBtns[i]._topRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._topRect.transform.localPosition.x, topPosY, 0);
 
-                        ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition.x, lerpO, 0);
+                        ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition.x, shadowPosY, 0);
                         // The nearest item becomes the current choice while dragging.
                         this._choiceCandle = parent.transform.GetChild(i).gameObject;
                     }
                     else if (i == numc)
                     {
-                        parent.transform.GetChild(i).localScale = new Vector3(lerp_, lerpY_, 1);
-                        parent.transform.GetChild(i).localPosition = new Vector3(parent.transform.GetChild(i).localPosition.x, lerpZ_, 0);
+                        parent.transform.GetChild(i).localScale = new Vector3(scaleX_, scaleY_, 1);
+                        parent.transform.GetChild(i).localPosition = new Vector3(parent.transform.GetChild(i).localPosition.x, posY_, 0);
 
-                        ui_Comp_GoodBtns[i]._topRect.transform.localScale = new Vector3(lerpC_, lerpC_, 1);
-                        ui_Comp_GoodBtns[i]._topRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._topRect.transform.localPosition.x, lerpR_, 0);
+                        ui_Comp_GoodBtns[i]._topRect.transform.localScale = new Vector3(topScale_, topScale_, 1);
+                        ui_Comp_GoodBtns[i]._topRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._topRect.transform.localPosition.x, topPosY_, 0);
 
-                        ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition.x, lerpO_, 0);
+                        ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition = new Vector3(ui_Comp_GoodBtns[i]._shadowRect.transform.localPosition.x, shadowPosY_, 0);
                     }
                     else
                     {
