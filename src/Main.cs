@@ -19,7 +19,7 @@ public class Main : MonoBehaviour
         Debug.Log("app start");
 
 
-        GameObject o1 = Glb.Obj;
+        _ = Glb.Obj;
 
         Application.targetFrameRate = 60;
 

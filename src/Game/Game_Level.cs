@@ -116,8 +116,7 @@ namespace Game{
 
                 Vector3 curOffsetVec = new Vector3(0f, 0f, curBlock._disToCenter);
                 // The angle is negated before the Y rotation. For example, distance 5 at angle 90
-                // gives an offset of about (-5, 0, 0) or (5, 0, 0), depending on rotateY's
-                // handedness.
+                // gives an offset of (5, 0, 0).
                 curOffsetVec = curOffsetVec.rotateY(-curBlock._angle);
                 Vector3 curPos = centerPos + curOffsetVec;
                 RaycastHit[] hits = Physics.RaycastAll(curPos, Vector3.down, 300f, eLayer.cake.toBit());
@@ -281,10 +280,10 @@ namespace Game{
                 Ui_Misc.Inst.show(true, false, false, true, true);
 
                 // 贏
-                bool endTheGame = Vals.Inst.isEndLevel_Endless(Game_SaveLoad.sStayLevelIndexEndless);
+                bool isEndLevel = Vals.Inst.isEndLevel_Endless(Game_SaveLoad.sStayLevelIndexEndless);
                 // The end-level branch plays the reward sequence. The saved index is advanced
                 // before the final-level check.
-                if (endTheGame){
+                if (isEndLevel){
                     // 打完所有寶箱 
                     Ui_Misc.Inst._isCanGetAward = false;
 
@@ -401,19 +400,18 @@ namespace Game{
 
                     //把next關卡移至curgameobject的位置
                     if (_nextLevelObj != null){
-                        Transform t1 = scene.getScenePos("_pos_nextLevelObj");
-                        Transform t2 = scene.getScenePos("_pos_curLevelObj");
+                        Transform nextLevelPos = scene.getScenePos("_pos_nextLevelObj");
+                        Transform curLevelPos = scene.getScenePos("_pos_curLevelObj");
                         // The path goes through the midpoint pushed 5 units along x, so the next
                         // cake curves in rather than sliding straight.
-                        Vector3 pos3 = t1.position + (t2.position - t1.position) * 0.5f;
-                        pos3.x += 5f;
-                        Vector3[] movePath = new Vector3[] { pos3, t2.position };
+                        Vector3 midPos = nextLevelPos.position + (curLevelPos.position - nextLevelPos.position) * 0.5f;
+                        midPos.x += 5f;
+                        Vector3[] movePath = new Vector3[] { midPos, curLevelPos.position };
                         _nextLevelObj.transform.DOPath(movePath, 1f, PathType.CatmullRom, PathMode.Full3D, 10).SetEase(Ease.InOutSine);
                         string levelName = _nextLevelObj.name;
                         Game_Env.Inst.changeCakeLight(levelName, 1f);
                     }
 
-                    Transform levelObjOutPos = scene.getScenePos("_pos_levelObjOut");
                     // Waits until the 1 s moves have finished before the index is advanced and
                     // objects are rotated, so change() picks up the cake already sitting in place.
                     yield return new WaitForSeconds(1.05f);
@@ -508,7 +506,7 @@ namespace Game{
                     var sceneBattle = sceneBattleObj.GetComponent<Game_Scene>();
                     sceneBattle.enterCam(1f);
                     loadObjsAndScene();
-                    var uiTitle = Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
+                    Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
                 }, null);
             }
         }
@@ -550,8 +548,8 @@ namespace Game{
 
             // 攝影機位移 - 位移 + 轉方向
             Vector3 startDir = mainCamTrans.forward;
-            Tween tw1 = mainCamTrans.DOMove(winCamPos, 3f).SetEase(Vals.Inst._game._levelEndCamCurve);
-            Tween tw2 = DOTween.To(() => {
+            Tween camMoveTween = mainCamTrans.DOMove(winCamPos, 3f).SetEase(Vals.Inst._game._levelEndCamCurve);
+            Tween camTurnTween = DOTween.To(() => {
                 return 0f;
             }, (val) => {
                 Vector3 dir = Vector3.Lerp(startDir, winCamDir, val);
@@ -591,12 +589,12 @@ namespace Game{
             }
 
             // 防止手長太快 還沒停止動作機器就壞掉 改以傳統方式停止動作
-            if (tw1.IsPlaying()){
-                tw1.Kill(false);
+            if (camMoveTween.IsPlaying()){
+                camMoveTween.Kill(false);
                 mainCamTrans.position = winCamPos;
             }
-            if (tw2.IsPlaying()){
-                tw2.Kill(false);
+            if (camTurnTween.IsPlaying()){
+                camTurnTween.Kill(false);
                 mainCamTrans.forward = winCamDir.normalized;
             }
 
@@ -671,7 +669,6 @@ namespace Game{
                 Game_CamFx.Inst.show(eCamFxType.award_explode, false);
 
                 Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
-                int stayLevelIndex = Game_SaveLoad.sStayLevelIndexEndless;
 
                 // 白色的淡出
                 Ui_GlbMask.flashScreen(Color.white, 0.8f, 0.8f, () => {
@@ -737,7 +734,6 @@ namespace Game{
                 Game_CamFx.Inst.show(eCamFxType.award_explode, false);
 
                 Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
-                int stayLevelIndex = Game_SaveLoad.sStayLevelIndexEndless;
 
                 // 白色的淡出
                 Ui_GlbMask.flashScreen(Color.white, 0.8f, 0.8f, () => {
@@ -900,7 +896,7 @@ namespace Game{
                     var sceneBattle = sceneBattleObj.GetComponent<Game_Scene>();
                     sceneBattle.enterCam(1f);
                     loadObjsAndScene();
-                    var uiTitle = Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
+                    Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
                 }, null);
             }else{
                 Game_Env.Inst.changeLight("awardEndCherry", 0.6f);
@@ -966,7 +962,7 @@ namespace Game{
                     var sceneBattle = sceneBattleObj.GetComponent<Game_Scene>();
                     sceneBattle.enterCam(1f);
                     loadObjsAndScene();                    
-                    var uiTitle = Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
+                    Glb.glbInst(Vals.Inst._ui._uiTitle.loaded);
                 }, null);
             }
             Ui_Misc.Inst.rLevelAwardMsg.rectTransform.parent.gameObject.to(false);

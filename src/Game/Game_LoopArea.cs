@@ -45,7 +45,6 @@ namespace Game {
 					Transform child = _trans.GetChild(it);
 					Vector3 pos = child.position;
 					Vector3 relativePos = pos-camPos;
-					float mul2 = (int)(relativePos.z*_divFactor.z);
 					// A child behind the camera jumps to the next tile ahead; one more than a tile
 					// ahead, it moves back to the current tile.
 					if (relativePos.z<0){

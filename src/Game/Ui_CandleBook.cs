@@ -539,7 +539,6 @@ namespace Game
 
         public void ui_btnRandomPlay()
         {
-            var stage = Game_SaveLoad.sStayLevelIndexEndless;
             var _levelData = Game_Level._currentLevelData;
             if (_levelData == null)
             {
@@ -562,7 +561,6 @@ namespace Game
             _candleScrollRoot.position = new Vector3(0, _candleScrollRoot.position.y, _candleScrollRoot.position.z);
             Ex_GameObject.to(Glb<Game_Scene_CandleBook>.Inst.gameObject, false);
             Ex_GameObject.safeDestroy(this.gameObject);
-            stage = Game_SaveLoad.sStayLevelIndexEndless;
             Glb<Game_Scene_Battle>.Inst.show();
             Game_Level.loadObjsAndScene();
             Game_Level.change(Game_Level._currentLevelData) ;
@@ -607,7 +605,6 @@ namespace Game
             {
                 return;
             }
-            var stage = Game_SaveLoad.sStayLevelIndexEndless;
             var _levelData = Game_Level._currentLevelData;
             if(_levelData == null)
             {
@@ -630,7 +627,6 @@ namespace Game
                 _candleScrollRoot.position = new Vector3(0, _candleScrollRoot.position.y, _candleScrollRoot.position.z);
                 Ex_GameObject.to(Glb<Game_Scene_CandleBook>.Inst.gameObject, false);
                 Ex_GameObject.safeDestroy(this.gameObject);
-                stage = Game_SaveLoad.sStayLevelIndexEndless;
                 Glb<Game_Scene_Battle>.Inst.show();
                 Game_Level.loadObjsAndScene();
                 Game_Level.change(Game_Level._currentLevelData);

@@ -79,11 +79,9 @@ namespace Game{
 			// The popup is destroyed before the next screen or level load is chosen.
 			Ex_GameObject.safeDestroy (gameObject);
 			if (uiType == 1) {
-				GameObject uiNewHighScore = Glb.glbInst (Vals.Inst._ui._uiLose.loaded);
-				Ui_Generic uiNewHighScore_Gen = uiNewHighScore.GetComponent<Ui_Generic> ();
+				Glb.glbInst (Vals.Inst._ui._uiLose.loaded);
 			} else if (uiType == 2) {
-				GameObject uiNewHighScore = Glb.glbInst (Vals.Inst._ui._uiLose_SoonRestart.loaded);
-				Ui_Generic uiNewHighScore_Gen = uiNewHighScore.GetComponent<Ui_Generic> ();
+				Glb.glbInst (Vals.Inst._ui._uiLose_SoonRestart.loaded);
 			} else if (uiType == 0) {
 				// Turns the filter off and resumes music only if the sound manager exists.
 				if (Glb<SndMgr>.hasInst) {
@@ -91,7 +89,6 @@ namespace Game{
 					SndMgr.Inst.changeBgm (string.Empty, true, false);
 				}
 				Ui_Misc.Inst.InitLevelData ();
-				var til = Game_SaveLoad.sStayLevelIndexEndless;
 				Glb<Game_Scene_Battle>.Inst.show ();
 				// Clears cached next levels before reloading the current level data.
 				Game_Level._nextTwoLevelData = null;

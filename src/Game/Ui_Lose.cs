@@ -136,7 +136,6 @@ namespace Game
             yield return null;
             //生成对应根节位置数量的蜡烛
             Game_Scene_Lose scene = Glb<Game_Scene_Lose>.Inst;
-            Transform candleRoot = scene.getScenePos("candleRoot");
             string candleId = Game_SaveLoad.sSelectCandle;
             var candlePfb = Resources.Load("prefab/objs/" + candleId) as GameObject;
             for (int i = 0; i < 7; i++) {
@@ -260,10 +259,10 @@ namespace Game
         }
 
         public void ui_btnRestart() {
-            coRestart();
+            restart();
         }
 
-        void coRestart() {
+        void restart() {
             this.gameObject.safeDestroy();
             Glb<Game_Scene_Lose>.Inst.gameObject.to(false);
 
@@ -284,8 +283,6 @@ namespace Game
                     SndMgr.Inst.changeBgm(string.Empty, true, false, false);
                 }
                 Ui_Misc.Inst.InitLevelData();
-                // index is read but not used afterwards.
-                var index = Game_SaveLoad.sStayLevelIndexEndless;
                 Glb<Game_Scene_Battle>.Inst.show();
                 // Clears the queued level data before reloading the scene and current level.
                 Game_Level._nextTwoLevelData = null;

@@ -77,19 +77,18 @@ namespace Game
         }
 
         public void ui_btnRestart() {
-            coRestart();
+            restart();
         }
 
         /// <summary>
         /// Destroying this object runs OnDestroy, which restores the music and hides the self ad
         /// before the level reloads.
         /// </summary>
-        void coRestart() {
+        void restart() {
             this.gameObject.safeDestroy();
             Glb<Game_Scene_Lose>.Inst.gameObject.to(false);
 
             Ui_Misc.Inst.InitLevelData();
-            var index = Game_SaveLoad.sStayLevelIndexEndless;
             Glb<Game_Scene_Lose>.Inst.gameObject.to(false);
             Glb<Game_Scene_Battle>.Inst.show();
             Game_Level._nextTwoLevelData = null;

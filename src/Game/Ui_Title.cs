@@ -71,11 +71,11 @@ namespace Game
             InitBgmAndSndState ();
 
             Ui_Misc.Inst.show (
-                true,//coin
-                false,//setting
-                false,//small
-                false,//rank
-                false//store
+                true,//gold
+                false,//level
+                false,//menu button
+                false,//best
+                false//current
             );
 
             _scrollBtns.localPosition = Vector3.zero;
@@ -103,7 +103,6 @@ namespace Game
 
             CommonCode.Ex.delayCall (this, 20f, () => UnityAndroid.Inst.showAdBanner (true));
 
-            int stayLevel = Game_SaveLoad.sStayLevelIndexEndless;
             Data_Level level = Game_Level._currentLevelData;
             if (level == null) {
                 Ex_GameObject.to (_hintStart.gameObject, false);
@@ -145,7 +144,6 @@ namespace Game
                 return;
             }
 
-            int stayLevel = Game_SaveLoad.sStayLevelIndexEndless;
             Data_Level level = Game_Level._currentLevelData;
             if (level == null) {
                 Ex_GameObject.to (_hintStart.gameObject, false);
