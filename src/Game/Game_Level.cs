@@ -65,13 +65,13 @@ namespace Game{
             Transform curPos = scene.getScenePos("_pos_curLevelObj");
             Transform nextPos = scene.getScenePos("_pos_nextLevelObj");
 
-            _curLevelObj = Object.Instantiate(curLevelData._cakePfb.loaded, curPos.position, Quaternion.identity) as GameObject;
+            _curLevelObj = Object.Instantiate(curLevelData._cakePfb.loaded, curPos.position, Quaternion.identity);
             _curLevelObj.name = curLevelData._cakePfb.rResName;
             _curLevelObj.transform.parent = scene.rTrans;
             loadBlocks(_curLevelObj, curLevelData);
 
             if (nextLevelData != null){
-                _nextLevelObj = Object.Instantiate(nextLevelData._cakePfb.loaded, nextPos.position, Quaternion.identity) as GameObject;
+                _nextLevelObj = Object.Instantiate(nextLevelData._cakePfb.loaded, nextPos.position, Quaternion.identity);
                 _nextLevelObj.name = nextLevelData._cakePfb.rResName;
                 _nextLevelObj.transform.parent = scene.rTrans;
 
@@ -126,7 +126,7 @@ namespace Game{
                     if (curHit.rRootObj != levelObj) continue;
 
                     Vector3 hitPos = hit.point;
-                    GameObject candleObj = Object.Instantiate(candleSample, hitPos, Quaternion.identity) as GameObject;
+                    GameObject candleObj = Object.Instantiate(candleSample, hitPos, Quaternion.identity);
                     Transform candleTrans = candleObj.transform;
                     // The candle is parented to the hit part so it moves with it, and its position
                     // is set again after reparenting.
@@ -390,7 +390,7 @@ namespace Game{
                     if (preloadLevelData != null){
                         Transform preloadPos = scene.getScenePos("_pos_preloadLevelObjPos");
                         Transform nextPos = scene.getScenePos("_pos_nextLevelObj");
-                        preloadObj = Object.Instantiate(preloadLevelData._cakePfb.loaded, preloadPos.position, Quaternion.identity) as GameObject;
+                        preloadObj = Object.Instantiate(preloadLevelData._cakePfb.loaded, preloadPos.position, Quaternion.identity);
                         preloadObj.name = preloadLevelData._cakePfb.rResName;
                         preloadObj.transform.parent = scene.rTrans;
                         loadBlocks(preloadObj, preloadLevelData);
@@ -639,7 +639,7 @@ namespace Game{
                         if (Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName == _candleStateList[ran]._name){
                             List<Vals_CandleCfg> target = Vals.Inst.getCandles(candleTypes[j]);
                             var candlePrefab = target[i]._candle.loaded;
-                            candle = Object.Instantiate(candlePrefab, Vector3.zero, Quaternion.identity, levelAwardRoot) as GameObject;
+                            candle = Object.Instantiate(candlePrefab, Vector3.zero, Quaternion.identity, levelAwardRoot);
                             candle.name = candlePrefab.name;
                             Game_SaveLoad.sSelectCandle = candlePrefab.name;
                             candle.transform.localScale = new Vector3(150, 150, 150);
@@ -685,7 +685,7 @@ namespace Game{
                 Game_Env.Inst.changeLight("awardEndCherry", 0.6f);
                 Vals.Inst._snd._snd_gift_open.loaded.play(-1f, 1f);
                 var resAward = global::Ex.rand(Vals.Inst._levelAward);
-                var cherryObj = UnityEngine.Object.Instantiate(resAward._cherryPile.loaded, levelAwardRoot) as GameObject;
+                var cherryObj = UnityEngine.Object.Instantiate(resAward._cherryPile.loaded, levelAwardRoot);
                 Transform resCherryTrans = cherryObj.transform;
                 resCherryTrans.gameObject.to(true);
 
@@ -860,7 +860,7 @@ namespace Game{
                         if (Vals.Inst.getCandles(candleTypes[j])[i]._candle.rResName == _candleStateList[ran]._name){
                             List<Vals_CandleCfg> target = Vals.Inst.getCandles(candleTypes[j]);
                             var candlePrefab = target[i]._candle.loaded;
-                            candle = Object.Instantiate(candlePrefab , Vector3.zero, Quaternion.identity, levelAwardRoot) as GameObject;
+                            candle = Object.Instantiate(candlePrefab , Vector3.zero, Quaternion.identity, levelAwardRoot);
                             candle.name = candlePrefab.name;
                             candle.transform.localScale = new Vector3(150, 150, 150);
                             candle.transform.localPosition = new Vector3(0, -110, -700);
@@ -902,7 +902,7 @@ namespace Game{
                 Game_Env.Inst.changeLight("awardEndCherry", 0.6f);
                 Vals.Inst._snd._snd_gift_open.loaded.play(-1f, 1f);
                 var resAward = global::Ex.rand(Vals.Inst._levelAward);
-                var cherryObj = UnityEngine.Object.Instantiate(resAward._cherryPile.loaded, levelAwardRoot) as GameObject;
+                var cherryObj = UnityEngine.Object.Instantiate(resAward._cherryPile.loaded, levelAwardRoot);
                 Transform resCherryTrans = cherryObj.transform;
                 resCherryTrans.gameObject.to(true);
 

@@ -74,9 +74,9 @@ namespace Game {
 				}else{
 					_cakeObj.transform.
 					DOShakeRotation(0.4f, Vector3.one*2, 24, 90, true).
-					OnComplete((TweenCallback)(()=>{
+					OnComplete(()=>{
 						_cakeObj.transform.rotation = _cakeRunQua;
-					}));
+					});
 					if (_levelData._candleInCakeNum<=_hitCount){
 						_cakeAni.playAni("2");
 					}
@@ -139,13 +139,13 @@ namespace Game {
 				Glb<Ui_Battle>.Inst._isStartHit = true;
 
 				RefGameObject refGo = Vals.Inst._fx._hitCake;
-				GameObject hitCakePt = (GameObject)GameObject.Instantiate( refGo.loaded, hitObj.transform );
+				GameObject hitCakePt = GameObject.Instantiate( refGo.loaded, hitObj.transform );
 				hitCakePt.transform.position = worldHitPos;
 
 			}else if (hitObj.layer==Ex.toInt(eLayer.cherry)){
 				Transform tran = hitObj.transform;
 				RefGameObject refGo = Vals.Inst._fx._hitCherry;
-				GameObject hitCherryPt = (GameObject)GameObject.Instantiate( refGo.loaded, hitObj.transform.parent );
+				GameObject hitCherryPt = GameObject.Instantiate( refGo.loaded, hitObj.transform.parent );
 				hitCherryPt.transform.position = tran.position;
 				hitObj.to(false);
 
@@ -197,16 +197,16 @@ namespace Game {
 				Vector3 startAngles = new Vector3(295,0,0);
 				Vector3 endAngles = new Vector3(235,0,0);
 				cakeTrans.eulerAngles = startAngles;
-				cakeTrans.DOLocalRotate(endAngles, 0.1f).SetEase(Vals.Inst._game._awardCakeCurve).OnComplete((TweenCallback)(()=>{
+				cakeTrans.DOLocalRotate(endAngles, 0.1f).SetEase(Vals.Inst._game._awardCakeCurve).OnComplete(()=>{
 					DOTween.To (delegate(){return 0;}, delegate(float val) {
 						cakeTrans.eulerAngles = Vector3.LerpUnclamped(endAngles, startAngles, val);
 					}, 1, 1.2f).SetEase(Ease.InQuad);
-				}));
+				});
 				Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
 				Transform curObjPos = scene.getScenePos("_pos_curLevelObj");
-				cakeTrans.DOMove(curObjPos.position-mainCamTrans.forward*5, 0.1f, false).SetEase(Vals.Inst._game._awardCakeCurve).OnComplete((TweenCallback)(()=>{
+				cakeTrans.DOMove(curObjPos.position-mainCamTrans.forward*5, 0.1f, false).SetEase(Vals.Inst._game._awardCakeCurve).OnComplete(()=>{
 					cakeTrans.DOMove(curObjPos.position, 1.2f, false).SetEase(Ease.InQuad);
-				}));
+				});
 
 				int landedNum = 0;
 				for (int ii=0;ii<cherryTransList.Length;++ii){
@@ -224,7 +224,7 @@ namespace Game {
 					Vector3[] paths = new Vector3[]{startPos, randomDir, targetPos};
 					float delayTime = Random.Range(0.0f, 0.2f);
 					float randomDuration = Random.Range (-0.4f, 0.4f);
-					cherryTrans.DOPath(paths, 0.6f+randomDuration, PathType.CatmullRom).SetEase(Vals.Inst._game._awardCherryCurve).OnComplete((TweenCallback)(()=>{
+					cherryTrans.DOPath(paths, 0.6f+randomDuration, PathType.CatmullRom).SetEase(Vals.Inst._game._awardCherryCurve).OnComplete(()=>{
 						goldTween.replay();
 						cherryTrans.DOKill();
 						cherryTrans.gameObject.safeDestroy();
@@ -236,7 +236,7 @@ namespace Game {
 						Ui_Misc.Inst.refresh(false);
 
 						Ex.play( Vals.Inst._snd._snd_get_cherry.loaded );
-					})).SetDelay(delayTime);
+					}).SetDelay(delayTime);
 					cherryTrans.DOScale(0.4f, 0.6f+randomDuration).SetEase(Ease.OutExpo).SetDelay(delayTime);
 				}
 

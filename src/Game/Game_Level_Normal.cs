@@ -36,7 +36,7 @@ namespace Game {
 			_cakeAni.start();
 
 			// UI and the first candle appear only after the cake has turned into its running pose.
-			_cakeObj.transform.DORotateQuaternion(_cakeRunQua, 0.8f).OnComplete((TweenCallback)(()=>{
+			_cakeObj.transform.DORotateQuaternion(_cakeRunQua, 0.8f).OnComplete(()=>{
 				//顯示UI
 				_uiBattle = Glb.glbInst(Vals.Inst._ui._uiBattle.loaded).GetComponent<Ui_Generic>();
 				_uiBattle.onMsg("ui_level_init", _hp);
@@ -47,7 +47,7 @@ namespace Game {
 					reloadCandle();
 				});
 				Ui_Misc.Inst.show(true, true, true, true, true);
-			}));
+			});
 		}
 
 		override public eLevelStatus isEnd(){
@@ -126,14 +126,14 @@ namespace Game {
 			Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
 			Vector3 flyStartPos = scene.getScenePos("_pos_candleStart").position;
 			Vector3 flyTargetPos = scene.getScenePos("_pos_candleShoot").position;
-			GameObject flyObj = (GameObject)GameObject.Instantiate(candlePfb, flyStartPos, Quaternion.identity);
+			GameObject flyObj = GameObject.Instantiate(candlePfb, flyStartPos, Quaternion.identity);
 			_fly = flyObj.GetComponent<Game_ObjFly>();
-			_fly.rTrans.DOMove(flyTargetPos, 0.05f, false).OnComplete((TweenCallback)(()=>{
+			_fly.rTrans.DOMove(flyTargetPos, 0.05f, false).OnComplete(()=>{
 				_inReloading = false;
 
 				//蠟燭準星
 				GameObject candleReadyFx = Vals.Inst._fx._readyFire.loaded;
-				GameObject fxPt = (GameObject)GameObject.Instantiate(candleReadyFx, _fly.rTrans);
+				GameObject fxPt = GameObject.Instantiate(candleReadyFx, _fly.rTrans);
 				fxPt.transform.localPosition = new Vector3(0,0,0.8f);
 				// Nudges the aim effect 0.1 toward the camera so it draws in front of the candle.
 				fxPt.transform.position += (Camera.main.transform.position-fxPt.transform.position).normalized*0.1f;
@@ -141,7 +141,7 @@ namespace Game {
 				//震動
 				_fly.rTrans.DOShakePosition(60, new Vector3(0,0.02f,0.02f), 1, 90, false, false);
 				_fly.rTrans.DOShakeRotation(60, 3, 1, 90, false);
-			}));
+			});
 			_fly.rTrans.rotation = scene.getScenePos("_pos_candleShoot").rotation;
 
 			_fly.rwRootObj = _cakeObj;
@@ -174,9 +174,9 @@ namespace Game {
 				}else{
 					_cakeObj.transform.
 					DOShakeRotation(0.4f, Vector3.one*2, 24, 90, true).
-					OnComplete((TweenCallback)(()=>{
+					OnComplete(()=>{
 						_cakeObj.transform.rotation = _cakeRunQua;
-					}));
+					});
 					if (_levelData._candleInCakeNum<=_hitCount){
 						_cakeAni.playAni("2");
 					}
@@ -237,14 +237,14 @@ namespace Game {
 				Glb<Ui_Battle>.Inst._isStartHit = true;
 
 				RefGameObject refGo = Vals.Inst._fx._hitCake;
-				GameObject hitCakePt = (GameObject)GameObject.Instantiate( refGo.loaded, hitObj.transform );
+				GameObject hitCakePt = GameObject.Instantiate( refGo.loaded, hitObj.transform );
 				hitCakePt.transform.position = worldHitPos;
 
 
 			}else if (hitObj.layer==Ex.toInt(eLayer.cherry)){
 				Transform tran = hitObj.transform;
 				RefGameObject refGo = Vals.Inst._fx._hitCherry;
-				GameObject hitCherryPt = (GameObject)GameObject.Instantiate( refGo.loaded, hitObj.transform.parent );
+				GameObject hitCherryPt = GameObject.Instantiate( refGo.loaded, hitObj.transform.parent );
 				hitCherryPt.transform.position = tran.position;
 				hitObj.to(false);
 

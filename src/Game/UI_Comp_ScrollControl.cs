@@ -134,10 +134,10 @@ namespace Game
                 });
             }
             // Content is one viewport wide per item, so one viewport of scrolling moves one item.
-            _content.GetComponent<RectTransform>().sizeDelta = new Vector2(_viewPort.sizeDelta.x * _candleObjRoot.transform.childCount, 0);
+            _content.sizeDelta = new Vector2(_viewPort.sizeDelta.x * _candleObjRoot.transform.childCount, 0);
             // Half the scrollable width. With a 600 viewport and 5 items this is (3000-600)/2 =
             // 1200, used as the centred content offset.
-            _startPos = (_content.GetComponent<RectTransform>().sizeDelta.x - _viewPort.sizeDelta.x) / 2;
+            _startPos = (_content.sizeDelta.x - _viewPort.sizeDelta.x) / 2;
             StartCoroutine(IInit(choiceTime, num));
         }
 
@@ -341,7 +341,7 @@ namespace Game
                 {
                     _tweener_Small = DOTween.To(() => _candleObjRoot.transform.GetChild(numSmall).transform.localScale, r => _candleObjRoot.transform.GetChild(numSmall).transform.localScale = r, new Vector3(1, 1, 1), _tweenerTime);
 
-                    _tweener_Back = DOTween.To(() => _candleObjRoot.transform.GetChild(numSmall).transform.localPosition, r => _candleObjRoot.transform.GetChild(numSmall).transform.localPosition = r, new Vector3(_candleObjRoot.transform.GetChild(numSmall).transform.transform.localPosition.x, 0, 0), _tweenerTime);
+                    _tweener_Back = DOTween.To(() => _candleObjRoot.transform.GetChild(numSmall).transform.localPosition, r => _candleObjRoot.transform.GetChild(numSmall).transform.localPosition = r, new Vector3(_candleObjRoot.transform.GetChild(numSmall).transform.localPosition.x, 0, 0), _tweenerTime);
                 }
             }
             else if (num == 0)
@@ -350,7 +350,7 @@ namespace Game
                 {
                     _tweener_Small = DOTween.To(() => _candleObjRoot.transform.GetChild(1).transform.localScale, r => _candleObjRoot.transform.GetChild(1).transform.localScale = r, new Vector3(1, 1, 1), _tweenerTime);
 
-                    _tweener_Back = DOTween.To(() => _candleObjRoot.transform.GetChild(1).transform.localPosition, r => _candleObjRoot.transform.GetChild(1).transform.localPosition = r, new Vector3(_candleObjRoot.transform.GetChild(1).transform.transform.localPosition.x, 0, 0), _tweenerTime);
+                    _tweener_Back = DOTween.To(() => _candleObjRoot.transform.GetChild(1).transform.localPosition, r => _candleObjRoot.transform.GetChild(1).transform.localPosition = r, new Vector3(_candleObjRoot.transform.GetChild(1).transform.localPosition.x, 0, 0), _tweenerTime);
                 }
             }
             // The row moves num item-widths, so the chosen index ends at the centre.

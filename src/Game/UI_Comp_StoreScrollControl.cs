@@ -171,10 +171,10 @@ namespace Game
             }
 
             // 获取容器的大小
-            _content.GetComponent<RectTransform>().sizeDelta = new Vector2(_viewPort.sizeDelta.x * _storeObjRoot.transform.childCount, 0);
+            _content.sizeDelta = new Vector2(_viewPort.sizeDelta.x * _storeObjRoot.transform.childCount, 0);
 
             // 设置变量
-            _startPos = (_content.GetComponent<RectTransform>().sizeDelta.x - _viewPort.sizeDelta.x) /2;
+            _startPos = (_content.sizeDelta.x - _viewPort.sizeDelta.x) /2;
 
             // 初始化角色状态
             StartCoroutine(IInit(choiceTime, num));

@@ -334,7 +334,7 @@ namespace Game
             // and a non-numeric index throws in int.Parse.
             var _tags = tag.Split('_');
             string _tag = _tags[0];
-            int _index = int.Parse(_tags[1].ToString());
+            int _index = int.Parse(_tags[1]);
             if (_currentTag==_tag)
             {
                 return;
