@@ -38,7 +38,7 @@ namespace Game{
             // duration is passed through to transTo as it stands.
             if (_curLevel != null){
                 Transform camTrans = Camera.main.transform;
-                Transform endPosTrans = scene.getScenePos("_pos_startCam");
+                Transform endPosTrans = scene.getScenePos(Game_Scene._pos_startCam);
                 camTrans.transTo(endPosTrans, -1f, null, Ease.InOutSine);
             }
 
@@ -62,8 +62,8 @@ namespace Game{
                 _nextTwoLevelData = null;
             }           
 
-            Transform curPos = scene.getScenePos("_pos_curLevelObj");
-            Transform nextPos = scene.getScenePos("_pos_nextLevelObj");
+            Transform curPos = scene.getScenePos(Game_Scene._pos_curLevelObj);
+            Transform nextPos = scene.getScenePos(Game_Scene._pos_nextLevelObj);
 
             _curLevelObj = Object.Instantiate(curLevelData._cakePfb.loaded, curPos.position, Quaternion.identity);
             _curLevelObj.name = curLevelData._cakePfb.rResName;
@@ -244,7 +244,7 @@ namespace Game{
                 _curLevel.init(levelData, _curLevelObj);
 
                 Transform camTrans = Camera.main.transform;
-                Transform endPosTrans = scene.getScenePos("_pos_startCam");
+                Transform endPosTrans = scene.getScenePos(Game_Scene._pos_startCam);
                 camTrans.transTo(endPosTrans, 1f, null, Ease.InOutSine);
 
                 _curLevel.start();
@@ -296,7 +296,7 @@ namespace Game{
                     Vector3 endAngles = new Vector3(359.99f, 0f, 0f);
                     cakeTrans.DOLocalRotate(endAngles, 0.5f, RotateMode.Fast);
 
-                    Transform curObjPos = scene.getScenePos("_pos_curLevelObj");
+                    Transform curObjPos = scene.getScenePos(Game_Scene._pos_curLevelObj);
                     cakeTrans.DOMove(curObjPos.position, 0.5f);
 
                     Vector3 titleOffset = new Vector3(-0.6f, 1f, -6f);
@@ -369,7 +369,7 @@ namespace Game{
                     mainCamTrans.DOLocalRotate(backAngles, 0.5f, RotateMode.LocalAxisAdd);
 
                     CommonCode.Ex.delayCall(0.5f, () =>{
-                        Transform camPos = scene.getScenePos("_pos_startCam");
+                        Transform camPos = scene.getScenePos(Game_Scene._pos_startCam);
                         mainCamTrans.transTo(camPos, 0.5f, null, Ease.InQuad);
                     });
 
@@ -388,8 +388,8 @@ namespace Game{
                     _nextTwoLevelData = preloadLevelData;
                     GameObject preloadObj = null;
                     if (preloadLevelData != null){
-                        Transform preloadPos = scene.getScenePos("_pos_preloadLevelObjPos");
-                        Transform nextPos = scene.getScenePos("_pos_nextLevelObj");
+                        Transform preloadPos = scene.getScenePos(Game_Scene._pos_preloadLevelObjPos);
+                        Transform nextPos = scene.getScenePos(Game_Scene._pos_nextLevelObj);
                         preloadObj = Object.Instantiate(preloadLevelData._cakePfb.loaded, preloadPos.position, Quaternion.identity);
                         preloadObj.name = preloadLevelData._cakePfb.rResName;
                         preloadObj.transform.parent = scene.rTrans;
@@ -400,8 +400,8 @@ namespace Game{
 
                     //把next關卡移至curgameobject的位置
                     if (_nextLevelObj != null){
-                        Transform nextLevelPos = scene.getScenePos("_pos_nextLevelObj");
-                        Transform curLevelPos = scene.getScenePos("_pos_curLevelObj");
+                        Transform nextLevelPos = scene.getScenePos(Game_Scene._pos_nextLevelObj);
+                        Transform curLevelPos = scene.getScenePos(Game_Scene._pos_curLevelObj);
                         // The path goes through the midpoint pushed 5 units along x, so the next
                         // cake curves in rather than sliding straight.
                         Vector3 midPos = nextLevelPos.position + (curLevelPos.position - nextLevelPos.position) * 0.5f;
@@ -646,7 +646,7 @@ namespace Game{
                             candle.transform.localPosition = new Vector3(0, -110, -700);
                             candle.GetComponent<Game_CandleSample>().setBright(1);
                             candle.GetComponent<Game_CandleSample>().setParShow(true);
-                            candle.GetComponent<Game_CandleSample>().playAni("5");
+                            candle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_dance);
                             isBreak = true;
                             break;
                         }
@@ -866,7 +866,7 @@ namespace Game{
                             candle.transform.localPosition = new Vector3(0, -110, -700);
                             candle.GetComponent<Game_CandleSample>().setBright(1);
                             candle.GetComponent<Game_CandleSample>().setParShow(true);
-                            candle.GetComponent<Game_CandleSample>().playAni("5");
+                            candle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_dance);
                             isBreak = true;
                             break;
                         }

@@ -21,7 +21,7 @@ namespace Game {
 				_cakePart = _cakeObj.GetComponentInChildren<Game_ObjCakePart>();
 			}
 			if (hitObj.layer==Ex.toInt(eLayer.cake)){
-				flyObj.playAni("3");
+				flyObj.playAni(Const._ani_candle_hit);
 				
 				// Keeps only the hit point's local z, dropping x and y, so the candle lands on its
 				// own axis at the depth where it touched the cake.
@@ -78,7 +78,7 @@ namespace Game {
 						_cakeObj.transform.rotation = _cakeRunQua;
 					});
 					if (_levelData._candleInCakeNum<=_hitCount){
-						_cakeAni.playAni("2");
+						_cakeAni.playAni(Const._ani_cake_onhit);
 					}
 				}
 
@@ -203,7 +203,7 @@ namespace Game {
 					}, 1, 1.2f).SetEase(Ease.InQuad);
 				});
 				Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
-				Transform curObjPos = scene.getScenePos("_pos_curLevelObj");
+				Transform curObjPos = scene.getScenePos(Game_Scene._pos_curLevelObj);
 				cakeTrans.DOMove(curObjPos.position-mainCamTrans.forward*5, 0.1f, false).SetEase(Vals.Inst._game._awardCakeCurve).OnComplete(()=>{
 					cakeTrans.DOMove(curObjPos.position, 1.2f, false).SetEase(Ease.InQuad);
 				});

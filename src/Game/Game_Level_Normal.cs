@@ -39,7 +39,7 @@ namespace Game {
 			_cakeObj.transform.DORotateQuaternion(_cakeRunQua, 0.8f).OnComplete(()=>{
 				//顯示UI
 				_uiBattle = Glb.glbInst(Vals.Inst._ui._uiBattle.loaded).GetComponent<Ui_Generic>();
-				_uiBattle.onMsg("ui_level_init", _hp);
+				_uiBattle.onMsg(Msg.ui_level_init, _hp);
 				_uiBattle.gameObject.to(true);
 
 				//延遲0.2秒 顯示蠟燭
@@ -73,7 +73,7 @@ namespace Game {
 			_hitCount = _flyList.Count;
 			_status=eLevelStatus.run;
 			_cakeAni.pause(false);
-			_uiBattle.onMsg("ui_level_onHpChange", _hp);
+			_uiBattle.onMsg(Msg.ui_level_onHpChange, _hp);
 			reloadCandle();
 		}
 
@@ -99,11 +99,11 @@ namespace Game {
 			Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
 			// Kills the idle shake before snapping the candle to the shoot point.
 			_fly.rTrans.DOKill(false);
-			Vector3 flyPos = scene.getScenePos("_pos_candleShoot").position;
+			Vector3 flyPos = scene.getScenePos(Game_Scene._pos_candleShoot).position;
 			_fly.rTrans.position = flyPos;
 			_fly.fire(Vector3.forward);
 			--_hp;
-			_uiBattle.onMsg("ui_level_onHpChange", _hp);
+			_uiBattle.onMsg(Msg.ui_level_onHpChange, _hp);
 			_fly = null;
 			// No reload at hp 0, so the last launch leaves no candle waiting.
 			if (_hp>0){
@@ -124,8 +124,8 @@ namespace Game {
 			if (candlePfb==null)
 				CommonCode.Ex.log("no candle pfb", Color.red);
 			Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
-			Vector3 flyStartPos = scene.getScenePos("_pos_candleStart").position;
-			Vector3 flyTargetPos = scene.getScenePos("_pos_candleShoot").position;
+			Vector3 flyStartPos = scene.getScenePos(Game_Scene._pos_candleStart).position;
+			Vector3 flyTargetPos = scene.getScenePos(Game_Scene._pos_candleShoot).position;
 			GameObject flyObj = GameObject.Instantiate(candlePfb, flyStartPos, Quaternion.identity);
 			_fly = flyObj.GetComponent<Game_ObjFly>();
 			_fly.rTrans.DOMove(flyTargetPos, 0.05f, false).OnComplete(()=>{
@@ -142,7 +142,7 @@ namespace Game {
 				_fly.rTrans.DOShakePosition(60, new Vector3(0,0.02f,0.02f), 1, 90, false, false);
 				_fly.rTrans.DOShakeRotation(60, 3, 1, 90, false);
 			});
-			_fly.rTrans.rotation = scene.getScenePos("_pos_candleShoot").rotation;
+			_fly.rTrans.rotation = scene.getScenePos(Game_Scene._pos_candleShoot).rotation;
 
 			_fly.rwRootObj = _cakeObj;
 			_flyList.Add(_fly);
@@ -150,7 +150,7 @@ namespace Game {
 
 		override public void onObjHit(GameObject hitObj, Game_ObjFly flyObj, Vector3 hitPos){
 			if (hitObj.layer==Ex.toInt(eLayer.cake)){ //打中蛋糕
-				flyObj.playAni("3");
+				flyObj.playAni(Const._ani_candle_hit);
 
 				//跟著蛋糕轉
 				hitPos-=flyObj.rTrans.position;
@@ -178,7 +178,7 @@ namespace Game {
 						_cakeObj.transform.rotation = _cakeRunQua;
 					});
 					if (_levelData._candleInCakeNum<=_hitCount){
-						_cakeAni.playAni("2");
+						_cakeAni.playAni(Const._ani_cake_onhit);
 					}
 				}
 

@@ -45,7 +45,7 @@ namespace Game
 			Data_Level data = Game_Level._currentLevelData;
 			if (data != null && data._candleInCakeNum == 0)
 			{
-				playAni("1");
+				playAni(Const._ani_cake_idle);
 			}
 		}
 
@@ -187,7 +187,7 @@ namespace Game
 			_ani.CrossFade(aniName, .1f);
 
 			// After the requested clip, it returns to clip "1".
-			_ani.CrossFadeQueued("1", .1f);
+			_ani.CrossFadeQueued(Const._ani_cake_idle, .1f);
 
 			// Clip "3" plays again after 6 to 12 seconds, so the idle repeats at random times.
 			float tim = UnityEngine.Random.Range(6f, 12f);
@@ -196,7 +196,7 @@ namespace Game
 
 		void randAni()
 		{
-			playAni("3");
+			playAni(Const._ani_cake_rand);
 		}
 	}
 }

@@ -302,16 +302,16 @@ namespace Game
                     // "1".
                     if (Game_SaveLoad.hasCandle(_candleObjRoot.transform.GetChild(i).name))
                     {
-                        _candleObjRoot.transform.GetChild(i).GetComponent<Game_CandleSample>().playAni("5");
+                        _candleObjRoot.transform.GetChild(i).GetComponent<Game_CandleSample>().playAni(Const._ani_candle_dance);
                     }
                     else
                     {
-                        _candleObjRoot.transform.GetChild(i).GetComponent<Game_CandleSample>().playAni("1");
+                        _candleObjRoot.transform.GetChild(i).GetComponent<Game_CandleSample>().playAni(Const._ani_candle_idle);
                     }
                 }
                 else
                 {
-                    _candleObjRoot.transform.GetChild(i).GetComponent<Game_CandleSample>().playAni("1");
+                    _candleObjRoot.transform.GetChild(i).GetComponent<Game_CandleSample>().playAni(Const._ani_candle_idle);
                 }
             }
 

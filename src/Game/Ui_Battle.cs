@@ -128,7 +128,7 @@ namespace Game
         {
             switch (rawData.getVal(0, string.Empty))
             {
-                case "ui_level_init":
+                case Msg.ui_level_init:
                     {
                         // A missing value reads as -1, which hides every pip.
                         int hp = rawData.getVal(1, -1);
@@ -136,7 +136,7 @@ namespace Game
                     }
                     break;
 
-                case "ui_level_onHpChange":
+                case Msg.ui_level_onHpChange:
                     {
                         int hp = rawData.getVal(1, -1);
                         showHp(hp);

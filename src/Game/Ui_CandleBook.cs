@@ -113,7 +113,7 @@ namespace Game
             var s = Glb<Game_Scene_CandleBook>.Inst;
             _centerAni = s._centerAni;
             _centerAni.gameObject.SetActive(true);
-            _candleScrollRoot = s.getScenePos("candleRoot");
+            _candleScrollRoot = s.getScenePos(Game_Scene._candleRoot);
             if (isReturnBack)
             {
                 _centerAni.position = new Vector3(0, _centerAni.position.y, _centerAni.position.z);
@@ -479,7 +479,7 @@ namespace Game
                         candle.GetComponent<Game_CandleSample>().setBright(1.0f);
                         candle.GetComponent<Game_CandleSample>().setParShow(true);
                         candle.transform.localPosition = Vector3.zero;
-                        candle.GetComponent<Game_CandleSample>().playAni("5");
+                        candle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_dance);
                         var _fx = Vals.Inst._fx._candleUnlock;
                         var _fxObj = GameObject.Instantiate(_fx.loaded, candle.transform);
 
@@ -649,7 +649,7 @@ namespace Game
             _currentTag = tag;
             int _len = Vals.Inst.getCandles(tag).Count;
             var scene = Glb<Game_Scene_CandleBook>.Inst;
-            _candleScrollRoot = scene.getScenePos("candleRoot");
+            _candleScrollRoot = scene.getScenePos(Game_Scene._candleRoot);
             
 
             if(_candleModels.Count>0)
@@ -685,11 +685,11 @@ namespace Game
                         // Owned candles play animation "5" and locked ones play "1".
                         if (Game_SaveLoad.hasCandle(_candlesScrollControl._choiceCandle.name))
                         {
-                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni("5");
+                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_dance);
                         }
                         else
                         {
-                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni("1");
+                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_idle);
                         }
                     }
                     else
@@ -709,11 +709,11 @@ namespace Game
                         _candlesScrollControl._choiceCandle = _candleScrollRoot.transform.GetChild(num).gameObject;
                         if (Game_SaveLoad.hasCandle(_candlesScrollControl._choiceCandle.name))
                         {
-                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni("5");
+                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_dance);
                         }
                         else
                         {
-                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni("1");
+                            _candlesScrollControl._choiceCandle.GetComponent<Game_CandleSample>().playAni(Const._ani_candle_idle);
                         }
                     }
                     else

@@ -138,8 +138,8 @@ namespace Game
             Game_Scene_Lose scene = Glb<Game_Scene_Lose>.Inst;
             string candleId = Game_SaveLoad.sSelectCandle;
             var candlePfb = Resources.Load("prefab/objs/" + candleId) as GameObject;
-            for (int i = 0; i < 7; i++) {
-                Transform tsfCandlePos = scene.getScenePos("candle_" + i);
+            for (int i = 0; i < _objLoseList.Length; i++) {
+                Transform tsfCandlePos = scene.getScenePos(Game_Scene._pos_candleLose + i);
                 var objNew = Instantiate(candlePfb, tsfCandlePos.position, Quaternion.identity);
                 objNew.transform.localScale = Vector3.one;
                 // Overrides the spawn position with the anchor's local position, so anchors are
