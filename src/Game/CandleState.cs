@@ -7,9 +7,9 @@ namespace Game
     public class CandleState 
     {
         /// <summary>
-        /// Each state carries a sound name and a tag.
+        /// Each state carries a candle's resource name and its candle-book category.
         /// </summary>
-        public string _name; // voice sound name
+        public string _name; // candle resource name
         public string _tag;
     }
 

@@ -35,7 +35,7 @@ namespace Game{
 
             Game_Scene_Battle scene = Glb<Game_Scene_Battle>.Inst;
             // A level is already running, so the camera is sent back to the start position. The -1
-            // duration is passed through to transTo as it stands.
+            // duration makes transTo snap it there at once.
             if (_curLevel != null){
                 Transform camTrans = Camera.main.transform;
                 Transform endPosTrans = scene.getScenePos(Game_Scene._pos_startCam);
