@@ -292,9 +292,9 @@ namespace CommonCode
 			return list[index];
 		}
 
-		public static void setVal_XY<T>( this T[] list, int x, int y, int w, T val )
+		public static void setVal_XY<T>( this T[] list, int x, int y, int width, T val )
 		{
-			int index = (y * w) + x;
+			int index = (y * width) + x;
 
 			list[index] = val;
 		}

@@ -35,11 +35,11 @@ namespace Game
             int setGold = addGold / num;
             int otherGold = addGold % num;
                             
-            var targetObj = Vals.Inst._fx._flyCherry.loaded;
+            var flyCherryPfb = Vals.Inst._fx._flyCherry.loaded;
             for (int i = 0; i < num; i++)
             {
                 float sec = 0.02f * i;
-                var flyObj = MonoBehaviour.Instantiate(targetObj, startPos, Quaternion.identity);
+                var flyObj = MonoBehaviour.Instantiate(flyCherryPfb, startPos, Quaternion.identity);
 
                 var tran = flyObj.transform;
                 tran.rotation = rot;

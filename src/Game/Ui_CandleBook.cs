@@ -309,8 +309,8 @@ namespace Game
                 _poses[0] = Glb<Game_Scene_CandleBook>.Inst._backFromPos;
                 _poses[1] = Glb<Game_Scene_CandleBook>.Inst._backToPos;
 
-                var b = CommonCode.Glb.glbInst(Vals.Inst._ui._uiTitle.loaded).GetComponent<Ui_Generic>();
-                b.init(new object[] { false });
+                var titleUi = CommonCode.Glb.glbInst(Vals.Inst._ui._uiTitle.loaded).GetComponent<Ui_Generic>();
+                titleUi.init(new object[] { false });
 
                 Glb<Game_Scene_Battle>.Inst.enterCam(0.1f, () =>
             {
@@ -793,9 +793,9 @@ namespace Game
         /// With no argument, hides every "new" badge. Given a candle name, shows the badge on each
         /// category that contains it.
         /// </summary>
-        private void UpdateTopBtnNewShow(string tag = null)
+        private void UpdateTopBtnNewShow(string candleName = null)
         {
-            if(tag == null)
+            if(candleName == null)
             {
                 for (int i = 0; i < _candleTopBtns.Length; i++)
                 {
@@ -808,7 +808,7 @@ namespace Game
                 {
                     for (int j = 0; j < Vals.Inst.getCandles(Vals.Inst.getCandleBookTypes()[i]).Count; j++)
                     {
-                        if (Vals.Inst.getCandles(Vals.Inst.getCandleBookTypes()[i])[j]._candle.rResName == tag)
+                        if (Vals.Inst.getCandles(Vals.Inst.getCandleBookTypes()[i])[j]._candle.rResName == candleName)
                         {
                             _candleTopBtns[i].SetNewShow(true);
                         }
@@ -819,16 +819,16 @@ namespace Game
        
 
         /// <summary>
-        /// Refreshes brightness and particles for the model named tag, according to its current
-        /// ownership.
+        /// Refreshes brightness and particles for the model named candleName, according to its
+        /// current ownership.
         /// </summary>
-        private void UpdateCandleLockState(string tag)
+        private void UpdateCandleLockState(string candleName)
         {
             for (int i = 0; i < _candleModels.Count; i++)
             {
-                if (_candleModels[i].gameObject.name == tag)
+                if (_candleModels[i].gameObject.name == candleName)
                 {
-                    if (Game_SaveLoad.hasCandle(tag))
+                    if (Game_SaveLoad.hasCandle(candleName))
                     {
                         _candleModels[i].gameObject.GetComponent<Game_CandleSample>().setBright(1.0f);
                         _candleModels[i].gameObject.GetComponent<Game_CandleSample>().setParShow(true);
