@@ -4,7 +4,7 @@ namespace Game
 {
 	/// <summary>
 	/// Hue/saturation/brightness screen effect on the main camera. It keeps the values the
-	/// effect would draw with (rendering is not rebuilt): ChangeColor blends them from one to the
+	/// effect would draw with (nothing is drawn here): ChangeColor blends them from one to the
 	/// other along the curve while the component is enabled.
 	/// </summary>
 	public class ScreenEffect_Hsb : MonoBehaviour
